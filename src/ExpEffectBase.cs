@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps a separately spawned particle on this UI element. It uses the rect's position as screen
+/// coordinates and projects it through Particle Camera at the near clip plane.
+/// </summary>
+public class ExpEffectBase : MonoBehaviour
+{
+    public Transform trans_Particle;//粒子特效obj
+
+    GameObject mainCamera;
+    Transform trans_p;
+    RectTransform rect;
+    Vector3 screenPos;
+
+    void Start()
+    {
+        mainCamera = GameObject.Find("Particle Camera");
+        rect = GetComponent<RectTransform>();
+        screenPos = mainCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, mainCamera.GetComponent<Camera>().nearClipPlane));
+        trans_p = Instantiate(trans_Particle);
+        trans_p.position = screenPos;
+    }
+
+    void Update()
+    {
+        // Recomputed every frame so the particle follows the element as it moves.
+        screenPos = mainCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, mainCamera.GetComponent<Camera>().nearClipPlane));
+        trans_p.position = screenPos;
+    }
+
+    void OnDestroy()
+    {
+        // The particle isn't parented to this object, so it must be destroyed here.
+        Destroy(trans_p.gameObject);
+    }
+}

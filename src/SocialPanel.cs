@@ -1,0 +1,38 @@
+using Language;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SocialPanel : MonoBehaviour
+{
+    public string Name { set; get; }
+
+    private void Start()
+    {
+        var t = transform.Find("panel/bg/content").GetComponent<Text>();
+        t.text = LanguageService.Instance.GetFromFile("UI", "FB.Rename", string.Empty, Name);
+        // Registered under a fixed key, which OnClick(0) rescinds.
+        BackKeyManager.Init.ReceiveDelegateArgsFunc("SocialPanel", BackKeyPressed);
+    }
+
+    private bool BackKeyPressed(string key)
+    {
+        OnClick(0);
+        return false;
+    }
+
+    private void Update()
+    {
+    }
+
+    public void OnClick(int index)
+    {
+        switch (index)
+        {
+            case 0:
+                // The panel is hidden, not destroyed.
+                gameObject.SetActive(false);
+                BackKeyManager.Init.RescindDelegate("SocialPanel");
+                break;
+        }
+    }
+}
