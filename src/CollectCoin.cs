@@ -142,7 +142,7 @@ public class CollectCoin : MonoBehaviour {
 				playScene.CollectSpecial(item, Vec3);
 				GameDataManager.Init.UploadDataImmediately(false);
 			}
-			else if (item.Effect != SpecialEffect.Null) {
+			else if (item.Effect != SpecialEffect.NULL) {
 				switch (item.Effect) {
 				case SpecialEffect.Wall:
 					GameDataManager.Init.ItemChange("Wall", 1, "Collect");

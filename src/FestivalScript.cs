@@ -5,7 +5,7 @@ using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using VB;
+using static VB;
 
 /// <summary>
 /// This is the festival panel: six tiles bought with event tokens, up to three top prizes, a token

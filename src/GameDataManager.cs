@@ -230,7 +230,7 @@ public class GameDataManager : MonoBehaviour
 	}
 
 	//最终函数  玩家增加钱数的修改数据
-	public void CoinChange(int amount, string reason, bool delay)
+	public void CoinChange(int amount, string reason, bool delay = false)
 	{
 		// Zero changes nothing and reports nothing.
 		if (amount == 0)

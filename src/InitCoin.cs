@@ -31,7 +31,7 @@ public class InitCoin : MonoBehaviour
     {
         cvs_Main =GameObject.Find("cvs_Main/cvs_UI");
         bool isFirst = false;
-        switch (TELSANIA.Init.CurrentMachine)
+        switch (VB.Init.CurrentMachine)
         {
             case MachineType.House:
                 isFirst = GameDataManager.GameData.FirstHouse;
@@ -56,7 +56,7 @@ public class InitCoin : MonoBehaviour
                     // Garden's y=2, z=4 slot is (-5.5, 1.5, -49), the same spot the reload path
                     // uses for the spider.
                     Vector3 pos = new Vector3(-27.5f + y*11, 1.5f, -5 - z*11);
-                    if (z == 4 && y == 2 && TELSANIA.Init.CurrentMachine ==MachineType.Garden)
+                    if (z == 4 && y == 2 && VB.Init.CurrentMachine ==MachineType.Garden)
                     {
                         go_Guide =CreatCoin("Coin_Spider", pos, Quaternion.Euler(0, 0, 0));
                         checkArrow = true;
@@ -85,11 +85,11 @@ public class InitCoin : MonoBehaviour
         else //Reload
         {
             // 【1】上一次准备的特殊道具，在宰相屋的大门边。；
-            if (!string.IsNullOrEmpty(GameDataManager.GameData.PreparedFavo[(int)TELSANIA.Init.CurrentMachine]))
+            if (!string.IsNullOrEmpty(GameDataManager.GameData.PreparedFavo[(int)VB.Init.CurrentMachine]))
             {
                 ItemProperty item = new ItemProperty()
                 {
-                    Name = GameDataManager.GameData.PreparedFavo[(int)TELSANIA.Init.CurrentMachine],
+                    Name = GameDataManager.GameData.PreparedFavo[(int)VB.Init.CurrentMachine],
                     Effect = SpecialEffect.NULL,
                     Group = ItemGroup.Favo
                 };
@@ -97,7 +97,7 @@ public class InitCoin : MonoBehaviour
             }
 
             // 【2】根据存档，在宰相屋的垂直下方，还原硬币或者特殊道具。
-            switch (TELSANIA.Init.CurrentMachine)
+            switch (VB.Init.CurrentMachine)
             {
                 case MachineType.House:
                     foreach (var coinValue in GameDataManager.GameData.HouseCoins)
@@ -200,13 +200,13 @@ public class InitCoin : MonoBehaviour
         // again.
         if (GameDataManager.GameData.LevelReward.IsLevelUp&&!GameDataManager.GameData.LevelReward.IsGiven)
         {//【4】：升级奖励
-            TELSANIA.Init.IsLevelUp = false;
+            VB.Init.IsLevelUp = false;
             SendMessage("ProductLevelUpEffect");
         }
 
         // The first-visit flag is cleared only after the layout is built, so the starting grid is
         // laid out once per machine.
-        switch (TELSANIA.Init.CurrentMachine)
+        switch (VB.Init.CurrentMachine)
         {
             case MachineType.House:
                 if (GameDataManager.GameData.FirstHouse)
@@ -229,7 +229,7 @@ public class InitCoin : MonoBehaviour
             default:
                 break;
         }
-        TELSANIA.Init.Playing = true;
+        VB.Init.Playing = true;
     }
 
     /// <summary>
@@ -303,9 +303,9 @@ public class InitCoin : MonoBehaviour
             }
         }
 
-        if (TELSANIA.Init.IsLevelUp && !GameDataManager.GameData.LevelReward.IsGiven)
+        if (VB.Init.IsLevelUp && !GameDataManager.GameData.LevelReward.IsGiven)
         {
-            TELSANIA.Init.IsLevelUp = false;
+            VB.Init.IsLevelUp = false;
             // IsGiven is set before paying out, so the reward cannot be paid twice.
             GameDataManager.GameData.LevelReward.IsGiven = true;
             Item coin = null;
@@ -535,7 +535,7 @@ public class InitCoin : MonoBehaviour
 
         if (item.Name.Contains("Coin"))
         {
-            TELSANIA.Init.AchieveAddFactor(8, 1.0f); // 【成就】放入N枚硬币。
+            VB.Init.AchieveAddFactor(8, 1.0f); // 【成就】放入N枚硬币。
         }
         // Every AddCoins drop is lowered by 15 on Y.
         pos = pos + new Vector3(0,-15,0);
@@ -611,7 +611,7 @@ public class InitCoin : MonoBehaviour
         {
             pos = new Vector3(0,20f,63);
         }
-        GameDataManager.GameData.PreparedFavo[(int)TELSANIA.Init.CurrentMachine] = item.Name;
+        GameDataManager.GameData.PreparedFavo[(int)VB.Init.CurrentMachine] = item.Name;
         // StartCoroutine runs AddFavoDelay up to its first yield at once, so the instance is
         // created and PreparedFavo is cleared before this returns. Only the unlock is deferred.
         StartCoroutine(AddFavoDelay(item, pos, posX, isrdm));
@@ -645,7 +645,7 @@ public class InitCoin : MonoBehaviour
             }
             AddList(instance);
         }
-        GameDataManager.GameData.PreparedFavo[(int) TELSANIA.Init.CurrentMachine] = null;
+        GameDataManager.GameData.PreparedFavo[(int) VB.Init.CurrentMachine] = null;
         yield return new WaitForSeconds(2f);
         lockFavo = false;
     }
@@ -709,7 +709,7 @@ public class InitCoin : MonoBehaviour
         // coins do not.
         if (tf.name.Contains(coin_def_name))
         {
-            TELSANIA.Init.PutInCoins += 1;
+            VB.Init.PutInCoins += 1;
         }
         AddList(go);
         return go;
@@ -721,28 +721,28 @@ public class InitCoin : MonoBehaviour
     /// </summary>
     void AddList(GameObject go)
     {
-        switch (TELSANIA.Init.CurrentMachine) //获得当前机型
+        switch (VB.Init.CurrentMachine) //获得当前机型
         {
             case MachineType.House:
-                if (TELSANIA.Init.HouseCoinList == null)
+                if (VB.Init.HouseCoinList == null)
                 {
-                    TELSANIA.Init.HouseCoinList = new List<GameObject>();
+                    VB.Init.HouseCoinList = new List<GameObject>();
                 }
-                TELSANIA.Init.HouseCoinList.Add(go);
+                VB.Init.HouseCoinList.Add(go);
                 break;
             case MachineType.Courtyard:
-                if (TELSANIA.Init.CourtyardCoinList == null)
+                if (VB.Init.CourtyardCoinList == null)
                 {
-                    TELSANIA.Init.CourtyardCoinList = new List<GameObject>();
+                    VB.Init.CourtyardCoinList = new List<GameObject>();
                 }
-                TELSANIA.Init.CourtyardCoinList.Add(go);
+                VB.Init.CourtyardCoinList.Add(go);
                 break;
             case MachineType.Garden:
-                if (TELSANIA.Init.GardenCoinList == null)
+                if (VB.Init.GardenCoinList == null)
                 {
-                    TELSANIA.Init.GardenCoinList = new List<GameObject>();
+                    VB.Init.GardenCoinList = new List<GameObject>();
                 }
-                TELSANIA.Init.GardenCoinList.Add(go);
+                VB.Init.GardenCoinList.Add(go);
                 break;
             default:
                 break;
@@ -755,44 +755,44 @@ public class InitCoin : MonoBehaviour
     /// </summary>
     GameObject FindFirstFavo()
     {
-        switch (TELSANIA.Init.CurrentMachine) //获得当前机型
+        switch (VB.Init.CurrentMachine) //获得当前机型
         {
             case MachineType.House:
-                if (TELSANIA.Init.HouseCoinList == null)
+                if (VB.Init.HouseCoinList == null)
                 {
                     return null;
                 }
-                for (int i = 0; i < TELSANIA.Init.HouseCoinList.Count; i++)
+                for (int i = 0; i < VB.Init.HouseCoinList.Count; i++)
                 {
-                    if (TELSANIA.Init.HouseCoinList[i] != null && TELSANIA.Init.HouseCoinList[i].name.Contains("Favo"))
+                    if (VB.Init.HouseCoinList[i] != null && VB.Init.HouseCoinList[i].name.Contains("Favo"))
                     {
-                        return TELSANIA.Init.HouseCoinList[i];
+                        return VB.Init.HouseCoinList[i];
                     }
                 }
                 break;
             case MachineType.Courtyard:
-                if (TELSANIA.Init.CourtyardCoinList == null)
+                if (VB.Init.CourtyardCoinList == null)
                 {
                     return null;
                 }
-                for (int i = 0; i < TELSANIA.Init.CourtyardCoinList.Count; i++)
+                for (int i = 0; i < VB.Init.CourtyardCoinList.Count; i++)
                 {
-                    if (TELSANIA.Init.CourtyardCoinList[i] != null && TELSANIA.Init.CourtyardCoinList[i].name.Contains("Favo"))
+                    if (VB.Init.CourtyardCoinList[i] != null && VB.Init.CourtyardCoinList[i].name.Contains("Favo"))
                     {
-                        return TELSANIA.Init.CourtyardCoinList[i];
+                        return VB.Init.CourtyardCoinList[i];
                     }
                 }
                 break;
             case MachineType.Garden:
-                if (TELSANIA.Init.GardenCoinList == null)
+                if (VB.Init.GardenCoinList == null)
                 {
                     return null;
                 }
-                for (int i = 0; i < TELSANIA.Init.GardenCoinList.Count; i++)
+                for (int i = 0; i < VB.Init.GardenCoinList.Count; i++)
                 {
-                    if (TELSANIA.Init.GardenCoinList[i] != null && TELSANIA.Init.GardenCoinList[i].name.Contains("Favo"))
+                    if (VB.Init.GardenCoinList[i] != null && VB.Init.GardenCoinList[i].name.Contains("Favo"))
                     {
-                        return TELSANIA.Init.GardenCoinList[i];
+                        return VB.Init.GardenCoinList[i];
                     }
                 }
                 break;

@@ -20,7 +20,7 @@ public class LetterScript : MonoBehaviour
 
     public void Restart()
     {
-        bool[] enables = TELSANIA.Init.GetLetterEnable();
+        bool[] enables = VB.Init.GetLetterEnable();
         // Letter i of this string matches flag i. GetLetterEnable must not return more than 13
         // flags, and each letter needs a lowercase child of the same name.
         string letter = "LUCKYFARMDOZE";

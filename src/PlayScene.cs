@@ -120,7 +120,7 @@ public abstract class PlayScene : MonoBehaviour
         im_Achieve_Tip = cvs_BaseMain.Find("btn_Skill/im_Tip");
         go_CoinEffect = cvs_BaseMain.Find("go_CoinEffect");
         // A words reward left unclaimed is replayed 0.5 s after start.
-        if (GameDataManager.GameData.UnclaimedWordsReward != LetterRewardType.None)
+        if (GameDataManager.GameData.UnclaimedWordsReward != LetterRewardType.NULL)
         {
             this.CollectWords(GameDataManager.GameData.UnclaimedWordsReward, 0.5f);
         }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using VB;
+using static VB;
 
 public class SkillCard : MonoBehaviour
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using VB;
+using static VB;
 public class SkillPanel : MonoBehaviour
 {
     #region Variable declaration

@@ -142,7 +142,7 @@ public class SocialManager : MonoBehaviour
             var jsonObject = JsonConverter.DeserializeObject<Dictionary<string, object>>(result);
             if (jsonObject != null && jsonObject.ContainsKey("authenticationToken"))
             {
-                GameDataManager.GameData.PlayerData.BelveLioToken = jsonObject["authenticationToken"].ToString();
+                GameDataManager.GameData.PlayerData.AeCenterToken = jsonObject["authenticationToken"].ToString();
             }
             Log("#### ae logon, do binding check"); BindingCheck();
         }
@@ -151,7 +151,7 @@ public class SocialManager : MonoBehaviour
 
     private void BindingCheck()
     {
-        Http.DownloadStringAsync(string.Format("{0}/binding/v1.0/me", HOST), OnBindingChecked, null, BuildHttpHeader(GameDataManager.GameData.PlayerData.BelveLioToken));
+        Http.DownloadStringAsync(string.Format("{0}/binding/v1.0/me", HOST), OnBindingChecked, null, BuildHttpHeader(GameDataManager.GameData.PlayerData.AeCenterToken));
     }
 
     private void OnBindingChecked(Exception error, string result)
@@ -165,7 +165,7 @@ public class SocialManager : MonoBehaviour
         Http.DownloadStringAsync(
             string.Format("{0}/binding/v1.0/?appid={1}&dataids={2}", HOST, APPID, 
                           GameDataManager.GameData.DataID.ToString()), OnQuery, 
-            null, BuildHttpHeader(GameDataManager.GameData.PlayerData.BelveLioToken)
+            null, BuildHttpHeader(GameDataManager.GameData.PlayerData.AeCenterToken)
         );
     }
 
@@ -209,9 +209,9 @@ public class SocialManager : MonoBehaviour
         Log("#### do ae data binding");
 
         byte[] postData = Encoding.UTF8.GetBytes("{}");
-        if (!string.IsNullOrEmpty(GameDataManager.GameData.PlayerData.BelveLioDataId))
+        if (!string.IsNullOrEmpty(GameDataManager.GameData.PlayerData.AeCenterDataId))
         {
-            postData = Encoding.UTF8.GetBytes(string.Format("{{\"DataId\":\"{0}\"}}", GameDataManager.GameData.PlayerData.BelveLioDataId));
+            postData = Encoding.UTF8.GetBytes(string.Format("{{\"DataId\":\"{0}\"}}", GameDataManager.GameData.PlayerData.AeCenterDataId));
         }
         else if (!string.IsNullOrEmpty(GameDataManager.GameData.DataID.ToString())) 
         {
@@ -221,7 +221,7 @@ public class SocialManager : MonoBehaviour
         Http.DownloadStringAsync(
             string.Format("{0}/binding/v1.0/", HOST), 
             OnBound, postData, 
-            BuildHttpHeader(GameDataManager.GameData.PlayerData.BelveLioToken)
+            BuildHttpHeader(GameDataManager.GameData.PlayerData.AeCenterToken)
         );
     }
 
@@ -236,7 +236,7 @@ public class SocialManager : MonoBehaviour
             Log("#### unsynchronized, can't submit score"); return;
         }
 
-        if (string.IsNullOrEmpty(GameDataManager.GameData.PlayerData.BelveLioToken))
+        if (string.IsNullOrEmpty(GameDataManager.GameData.PlayerData.AeCenterToken))
         {
             Log("#### submit score failed by BelveLioToken is invalid"); OnScoreSubmitted(new AuthenticationException(), null); return;
         }
@@ -257,7 +257,7 @@ public class SocialManager : MonoBehaviour
 
         Http.DownloadStringAsync(string.Format("{0}/rank/v1.0/", HOST), 
                                  OnScoreSubmitted, postData,
-                                 BuildHttpHeader(GameDataManager.GameData.PlayerData.BelveLioToken)
+                                 BuildHttpHeader(GameDataManager.GameData.PlayerData.AeCenterToken)
         );
     }
 

@@ -69,6 +69,8 @@ public class TimeManager : MonoBehaviour {
             NetTimeNow = time;
         }
         LoadingOrder.Instance.LoadingStep = 2;
+        if (SyncSucc != null)
+            SyncSucc();
     }
 
     /// <summary>

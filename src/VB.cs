@@ -1035,7 +1035,7 @@ public class VB
     /// gift; other codes are ignored. Amounts under the same key add up until ClearCache applies
     /// them.
     /// </summary>
-    public void PlayerAssetChange(string key, int count, int type)
+    public void PlayerAssetChange(string key, int count, int type = 1)
     {
         switch (type)
         {

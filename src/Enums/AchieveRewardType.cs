@@ -1,0 +1,6 @@
+// Currency of a rewarded-video prize.
+public enum AchieveRewardType
+{
+    Coin,
+    Diamond
+}

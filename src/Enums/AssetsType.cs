@@ -1,0 +1,6 @@
+// Kind of a festival asset (config attribute Type).
+public enum AssetsType
+{
+    Prefab,
+    Texture
+}

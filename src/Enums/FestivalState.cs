@@ -1,0 +1,7 @@
+// Festival loader state.
+public enum FestivalState
+{
+    LoadConfig,
+    LoadAsset,
+    Completed
+}

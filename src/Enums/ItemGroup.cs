@@ -1,0 +1,7 @@
+// What a dropped piece is.
+public enum ItemGroup
+{
+    Coin,
+    Favo,
+    Letter
+}

@@ -1,0 +1,7 @@
+// Shop tab.
+public enum MallType
+{
+    Coins,
+    Gems,
+    Props
+}

@@ -1,0 +1,7 @@
+// Offer loader state.
+public enum OfferState
+{
+    LoadConfig,
+    CheckConfig,
+    Completed
+}

@@ -1,0 +1,11 @@
+// Contents of a special package item (config attribute Type).
+public enum PackageType
+{
+    CoinRain,
+    Favo,
+    Shake,
+    Wall,
+    Push,
+    Spider,
+    SlotMax
+}

@@ -1,0 +1,9 @@
+// Kind of HUD prop button.
+public enum PropsCate
+{
+    Wall,
+    Push,
+    Spider,
+    SlotLarger,
+    GiftBox
+}

@@ -1,0 +1,8 @@
+// Social login provider.
+public enum Provider
+{
+    Facebook,
+    Twitter,
+    Google,
+    Guest
+}

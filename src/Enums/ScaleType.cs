@@ -1,0 +1,7 @@
+// How CanvasHelper fits the screen aspect.
+public enum ScaleType
+{
+    None,
+    CalcWidth,
+    CalcHeight
+}

@@ -1,0 +1,5 @@
+// Scenes tracked by VB.IsPopScene.
+public enum SceneCategory
+{
+    SplashScene
+}

@@ -1,0 +1,7 @@
+// Kind of shop tile.
+public enum ShopType
+{
+    Coins,
+    Gems,
+    Props
+}

@@ -1,0 +1,7 @@
+// How AdaptiveHelper fits the screen aspect.
+public enum SizeType
+{
+    None,
+    CalcWidth,
+    CalcHeight
+}

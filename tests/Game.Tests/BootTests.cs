@@ -1,0 +1,34 @@
+using ServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BootTests
+    {
+        static bool RunToGarden()
+        {
+            return Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f);
+        }
+
+        [Fact]
+        public void BootGoesFromTheSplashThroughTheLoaderToGardenScene()
+        {
+            using (var world = new World())
+            using (GameServers.StartAsProxy())
+            {
+                FirstScene.Build();
+                var tips = GameObject.Find("tips").GetComponent<Text>();
+                Player.Frame();
+                Assert.False(string.IsNullOrEmpty(tips.text));
+                Assert.True(RunToGarden());
+                Assert.True(TimeManager.Init.Sync);
+                Assert.Equal(1, LoadingOrder.Instance.Progress);
+                Assert.Equal(1, GameDataManager.GameData.LaunchCount);
+                Assert.Empty(world.Errors);
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the game's singletons are static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A fresh engine with an empty save folder, and the errors logged meanwhile.</summary>
+    public class World : IDisposable
+    {
+        public readonly List<string> Errors = new List<string>();
+        public readonly string SaveFolder;
+
+        public World()
+        {
+            Player.Reset();
+            SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = SaveFolder;
+            Application.logMessageReceived += OnLog;
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception)
+                Errors.Add(condition + "\n" + stackTrace);
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            Player.Reset();
+        }
+    }
+}
