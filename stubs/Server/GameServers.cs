@@ -39,7 +39,7 @@ namespace ServerStandIn
         }
     }
 
-    public class GameServers : IDisposable
+    public partial class GameServers : IDisposable
     {
         private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly Dictionary<string, Func<Request, Response>> routes = new Dictionary<string, Func<Request, Response>>();
@@ -57,7 +57,15 @@ namespace ServerStandIn
         public GameServers()
         {
             Route("time.example", "/time", r => Response.Text(DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()));
+            OfferAndFestivalRoutes();
+            TrackingRoutes();
+            SocialRoutes();
         }
+
+        // Each set of routes is in its own file beside this one.
+        partial void OfferAndFestivalRoutes();
+        partial void TrackingRoutes();
+        partial void SocialRoutes();
 
         /// <summary>Answers host + path (the query string aside) with the handler.</summary>
         public void Route(string host, string path, Func<Request, Response> handler)
