@@ -4,6 +4,7 @@
 // sends OnApplicationQuit and prints what happened.
 using System;
 using System.IO;
+using System.Linq;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,6 +36,16 @@ static class Program
                     Console.WriteLine("[host] active scene: " + (scene = SceneManager.GetActiveScene().name));
                 return scene == "GardenScene";
             }, 120f);
+            var festival = FestivalConfigManager.Init;
+            Console.WriteLine("[host] festival " + (festival.Festival == null ? "not loaded" : festival.Festival.Key + ", assets "
+                + festival.Assets.Count(a => a.Value != null) + "/" + festival.Assets.Count + ", rewards "
+                + string.Join(" ", GameDataManager.GameData.Festival.Items.Select(i => i.Type + " x" + i.Count))));
+            var offer = OfferConfigManager.Init;
+            Console.WriteLine("[host] offer " + offer.State + ": " + (offer.FirstItem != null ? "first purchase " + offer.FirstItem.Key
+                : offer.LimitItem != null ? "limited bonus " + offer.LimitItem.Key : "none"));
+            // GardenScene's objects are not written, so PlayScene.Start, which sets the reports working, does not run.
+            if (reached)
+                ReportScript.Init.Working();
             Player.Run(1f);
             Console.WriteLine("[host] launch count " + GameDataManager.GameData.LaunchCount
                 + ", coins " + GameDataManager.GameData.PlayerCoins + ", level " + GameDataManager.GameData.PlayerLevel);

@@ -556,7 +556,7 @@ public class GardenScene : PlayScene
                             count_gem.alignment = TextAnchor.MiddleLeft;
                             Vector3[] path = new Vector3[]
                             {
-                                this.transform.localPosition,
+                                go_gem.transform.localPosition,
                                 new Vector3(go_Diamond.transform.localPosition.x + 50,go_Diamond.transform.localPosition.y + 40,0),
                                 go_Diamond.transform.localPosition - new Vector3(50,0,0),
                              };
@@ -1727,6 +1727,7 @@ public class GardenScene : PlayScene
                 InitShopLayer(MallType.Props);
                 break;
             case 15:
+                SceneManager.LoadScene("FacebookScene", LoadSceneMode.Additive);
                 break;
             case 16:
                 am_scene.enabled = false;

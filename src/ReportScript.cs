@@ -86,6 +86,7 @@ public class ReportScript : MonoBehaviour
 
 			PayReissue();
 			UploadCoinRecord();
+			StartCoroutine(PostUpdate());
 		}
 	}
 	#region Encapsulation Methods
@@ -194,6 +195,7 @@ public class ReportScript : MonoBehaviour
 
 	private void Post(byte[] form, string table, string key, string guid)
 	{
+		StartCoroutine(WWWUpload("http://tracking.example/v1/" + table, form, key, guid, Affirm));
 	}
 
 	private IEnumerator WWWUpload(string ntpServer, byte[] form, string key, string guid, Action<bool, string> callback)

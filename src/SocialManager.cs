@@ -75,16 +75,22 @@ public class SocialManager : MonoBehaviour
 
     public void CheckInit()
     {
+        IsUseCache = Synchronized && FriendsProfile.Count > 0;
+        if (IsUseCache) { LoginChanged(true); CacheLoaded(); }
+        else if (!FacebookSignIn.IsInitialized) { FacebookSignIn.Init(InitCallback, OnHideUnity); }
+        else { InitCallback(); }
     }
 
     private void InitCallback()
     {
+        SocialTokenCheck();
     }
 
     public void Refresh()
     {
         if (Synchronized)
         {
+            UploadScore(GameDataManager.GameData.PlayerData.DailyCoins);
         }
     }
 
@@ -102,14 +108,25 @@ public class SocialManager : MonoBehaviour
 
     public void Login(Provider provider)
     {
+        FacebookSignIn.LogIn(LoginPermissions, (string error) =>
+        {
+            if (error != null) { SocialException(new AuthenticationException(error)); return; }
+            SocialTokenCheck();
+        });
     }
 
     public void LoginOut(Provider provider)
     {
+        FacebookSignIn.LogOut();
+        GameDataManager.GameData.PlayerData.AeCenterToken = null;
+        IsSocialLogon = false; Synchronized = false;
+        FriendSocialIds.Clear(); FriendsProfile.Clear();
+        LoginChanged(false); BindChanged(false);
     }
 
     public void GetBinding()
     {
+        if (IsSocialLogon) { BindingCheck(); }
     }
 
 #endregion
@@ -118,10 +135,24 @@ public class SocialManager : MonoBehaviour
 
     private void SocialTokenCheck()
     {
+        IsSocialLogon = FacebookSignIn.IsLoggedIn;
+        if (IsSocialLogon)
+        {
+            var playerData = GameDataManager.GameData.PlayerData;
+            playerData.SocialPlatform = Provider.Facebook.ToString().ToLower();
+            playerData.SocialToken = FacebookSignIn.AccessToken;
+            playerData.UserId = FacebookSignIn.CurrentUser.Id;
+            playerData.Name = FacebookSignIn.CurrentUser.Name;
+        }
+        LoginChanged(IsSocialLogon);
+        if (IsSocialLogon) { BelveLioLogin(); }
     }
 
     private void BelveLioLogin()
     {
+        Log("#### do ae logon with the social token");
+        Http.DownloadStringAsync(string.Format("{0}/login/{1}", HOST, GameDataManager.GameData.PlayerData.SocialPlatform), OnBelveLioLogon,
+            BuildPostData(new Dictionary<string, string>() { { "access_token", GameDataManager.GameData.PlayerData.SocialToken } }), BuildHttpHeader());
     }
 
     /// <summary>
@@ -156,6 +187,17 @@ public class SocialManager : MonoBehaviour
 
     private void OnBindingChecked(Exception error, string result)
     {
+        if (error != null) { SocialException(error); return; }
+
+        try
+        {
+            var bindings = JsonConverter.DeserializeObject<List<Dictionary<string, object>>>(result);
+            if (bindings.Count == 0) { Log("#### no binding yet"); Query(); return; }
+            GameDataManager.GameData.PlayerData.AeCenterDataId = bindings[0]["DataId"].ToString();
+            GameDataManager.GameData.PlayerData.SocialBound = GameDataManager.GameData.PlayerData.AeCenterDataId == GameDataManager.GameData.DataID.ToString();
+            Synchronized = true; Refresh(); BindChanged(true);
+        }
+        catch (Exception ex) { SocialException(ex); }
     }
 
     private void Query()
@@ -184,7 +226,7 @@ public class SocialManager : MonoBehaviour
                 
                 if (jsonObject == null || !jsonObject.ContainsKey("user"))
                 {
-                    SocialException(null);
+                    SocialException(new FormatException("binding without user: " + result));
                     return;
                 }
 
@@ -227,6 +269,17 @@ public class SocialManager : MonoBehaviour
 
     private void OnBound(Exception error, string result)
     {
+        if (error != null) { SocialException(error); return; }
+
+        try
+        {
+            var jsonObject = JsonConverter.DeserializeObject<Dictionary<string, object>>(result);
+            GameDataManager.GameData.PlayerData.AeCenterDataId = jsonObject["DataId"].ToString();
+            GameDataManager.GameData.PlayerData.SocialBound = true;
+            Synchronized = true; Refresh(); BindChanged(true);
+            GameDataManager.Init.GameDataBound(false);
+        }
+        catch (Exception ex) { SocialException(ex); }
     }
 
     public void SubmitScore(int score, string mode = SCOREMODE)
@@ -365,6 +418,19 @@ public class SocialManager : MonoBehaviour
 
     public void GetFriends()
     {
+        FacebookSignIn.GetFriends(FRIENDOFFET, (string error, List<FacebookSignIn.User> friends) =>
+        {
+            if (error != null) { SocialException(new AuthenticationException(error)); return; }
+            FriendSocialIds.Clear(); FriendsProfile.Clear();
+            friends.Insert(0, FacebookSignIn.CurrentUser); // FriendSocialIds[0] is the player's own id
+            for (int i = 0; i < friends.Count; i++)
+            {
+                FriendSocialIds.Add(friends[i].Id);
+                FriendsProfile[friends[i].Id] = new UserProfile { ID = friends[i].Id, Name = friends[i].Name, PicUrl = string.Format(AVATARURL, friends[i].Id) };
+                CacheAvatar(Provider.Facebook, i, friends[i].Id, (int index, string id, Texture2D image) => { if (FriendsProfile.ContainsKey(id)) FriendsProfile[id].Pic = image; });
+            }
+            FriendsLoaded();
+        });
     }
 
     public void Fanpage(Provider provider)

@@ -2,10 +2,13 @@
 // They are not rebuilt: one small HTTP/1.1 server on 127.0.0.1 answers the requests the game's
 // scripts make, from the data files in ServerData/ beside it. The hosts named in the scripts
 // reach it as a proxy through the standard http_proxy setting, so each route is keyed by the
-// host and path of the absolute URL in the request line.
+// host and path of the absolute URL in the request line; a "*" path segment matches any one
+// segment. https_proxy points here too, so an https request reaches no outside host: this plain
+// HTTP server refuses its tunnel.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -83,11 +86,12 @@ namespace ServerStandIn
             return this;
         }
 
-        /// <summary>Starts the servers and points http_proxy at them.</summary>
+        /// <summary>Starts the servers and points http_proxy and https_proxy at them.</summary>
         public static GameServers StartAsProxy()
         {
             var servers = new GameServers().Start();
             Environment.SetEnvironmentVariable("http_proxy", servers.ProxyUrl);
+            Environment.SetEnvironmentVariable("https_proxy", servers.ProxyUrl);
             return servers;
         }
 
@@ -97,6 +101,8 @@ namespace ServerStandIn
             listener.Stop();
             if (Environment.GetEnvironmentVariable("http_proxy") == ProxyUrlOrNull())
                 Environment.SetEnvironmentVariable("http_proxy", null);
+            if (Environment.GetEnvironmentVariable("https_proxy") == ProxyUrlOrNull())
+                Environment.SetEnvironmentVariable("https_proxy", null);
         }
 
         private string ProxyUrlOrNull()
@@ -128,7 +134,7 @@ namespace ServerStandIn
                     Response response;
                     Func<Request, Response> handler;
                     lock (routes)
-                        routes.TryGetValue(request.Url.Host.ToLowerInvariant() + request.Url.AbsolutePath, out handler);
+                        handler = Find(request.Url.Host.ToLowerInvariant() + request.Url.AbsolutePath);
                     response = handler != null ? handler(request) : Response.Text("Not Found", 404);
                     lock (Log)
                         Log.Add(request.Method + " " + request.Url + " " + response.Status);
@@ -139,6 +145,22 @@ namespace ServerStandIn
                     try { Write(stream, Response.Text(e.Message, 500)); } catch { }
                 }
             }
+        }
+
+        // An exact route, else the first whose "*" segments match any segment.
+        private Func<Request, Response> Find(string key)
+        {
+            Func<Request, Response> handler;
+            if (routes.TryGetValue(key, out handler))
+                return handler;
+            string[] parts = key.Split('/');
+            foreach (var route in routes)
+            {
+                string[] pattern = route.Key.Split('/');
+                if (pattern.Length == parts.Length && pattern.Select((p, i) => p == "*" || p == parts[i]).All(m => m))
+                    return route.Value;
+            }
+            return null;
         }
 
         private static Request Read(Stream stream)

@@ -19,7 +19,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        private static readonly string[] buildList = { "SplashScene", "GardenScene", "ShopScene", "FavoScene" };
+        private static readonly string[] buildList = { "SplashScene", "GardenScene", "ShopScene", "FavoScene", "FacebookScene" };
         private static readonly List<Tuple<int, LoadSceneMode, AsyncOperation, int>> pending = new List<Tuple<int, LoadSceneMode, AsyncOperation, int>>();
         private static Scene active = new Scene { name = buildList[0], buildIndex = 0 };
 
