@@ -129,7 +129,7 @@ public class FestivalConfigManager : MonoBehaviour {
         }
 
         #region 网络请求
-        if (www != null && !string.IsNullOrEmpty(www.error)) {
+        if (www != null) {
             if (!www.isDone) {
                 if (State == FestivalState.LoadAsset) {
                     im_progress.fillAmount = www.progress * 0.8f + FDot;
@@ -156,6 +156,7 @@ public class FestivalConfigManager : MonoBehaviour {
                 }
             }
 
+            delayChange += Time.unscaledDeltaTime;
             if (delayChange > XmlConfigManager.Init._XmlConfig.Common.HttpRequestTime && State != FestivalState.Completed) {
                 Debug.LogError(string.Format("Time out in {0}",delayChange));
                 Festival = null;
@@ -193,6 +194,7 @@ public class FestivalConfigManager : MonoBehaviour {
     }
 
     public void ChangeState(FestivalState _state) {
+        if (_state == FestivalState.Completed && State == _state) return;
         State = _state;
         if (www != null) {
             www.Dispose();
@@ -282,7 +284,7 @@ public class FestivalConfigManager : MonoBehaviour {
                     print("#### fest : " + www.bytes.Length);
                     byte[] bytesDecrypt = null;
                     try {
-                        bytesDecrypt = GameDataManager.Decrypt(www.bytes,"YOUR_FESTIVAL_DECRYPT_KEY");
+                        bytesDecrypt = GameDataManager.Decrypt(www.bytes,"YOUR_FEST_KEY_16");
                         print("#### fest : " + bytesDecrypt.Length);
                     } catch (Exception e) {
                         Festival = null;

@@ -302,6 +302,7 @@ public class OfferConfigManager : MonoBehaviour
 	}
 	private IEnumerator LoadConfigServer(string path)
 	{
+		while (LoadingOrder.Instance.LoadingStep <= 5) yield return null;
 		using( www = new WWW(path) )
 		{
 			yield return www;
