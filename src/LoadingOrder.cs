@@ -59,10 +59,12 @@ public class LoadingOrder : MonoBehaviour
     }
 
     /// <summary>
-    /// Restarts the boot from the splash screen, as after a long absence.
+    /// Restarts the boot from the splash screen, as after a long absence, with the game's state
+    /// made anew (VB) so that the reloaded save pays its offline income as at a launch.
     /// </summary>
     public void ReLoad()
     {
+        VB.ReloadData();
         FestivalConfigManager.Init.CheckFestival(true);
     }
 }
