@@ -97,7 +97,7 @@ public class BrokenScript : MonoBehaviour
                 Destroy(this.gameObject);
                 break;
             case 2:
-                ADScript ad = GameObject.FindObjectOfType<ADScript>();
+                ADScript ad = ADScript.Init;
                 if (ad != null)
                 {
                     if (!ad.gameObject.activeSelf)

@@ -75,13 +75,12 @@ public class DailylRewardManager : MonoBehaviour
             // Monday reset below.
             return;
         }
-        //今天是周一，或者距上次领取超过7天
-        if (TimeManager.Init.Now().DayOfWeek == DayOfWeek.Monday
-            || (TimeManager.Init.Now() - GameDataManager.GameData.DailylReward_TheLastTime) > TimeSpan.FromDays(7))
+        //上次领取在本周一之前
+        if (GameDataManager.GameData.DailylReward_TheLastTime < TimeManager.Init.Now().Date.AddDays(-(((int)TimeManager.Init.Now().DayOfWeek + 6) % 7)))
         {
-            // This runs on Monday, or when the last claim is more than seven days old. A player
-            // who has never claimed has the default time, which is always more than seven days
-            // ago, so that case also lands here.
+            // This runs when the last claim came before this week's Monday, even if the player
+            // skipped Monday. A player who has never claimed has the default time, so that case
+            // also lands here.
             for (int i = 0; i < GameDataManager.GameData.DailylReward_Status.Length; i++)
             {
                 GameDataManager.GameData.DailylReward_Status[i] = false;

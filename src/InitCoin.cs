@@ -196,8 +196,7 @@ public class InitCoin : MonoBehaviour
 
         }
 
-        // Clearing IsLevelUp means Update's payout branch runs only after something sets the flag
-        // again.
+        // A reward saved unpaid stays flagged in LevelReward, so Update's payout branch pays it.
         if (GameDataManager.GameData.LevelReward.IsLevelUp&&!GameDataManager.GameData.LevelReward.IsGiven)
         {//【4】：升级奖励
             VB.Init.IsLevelUp = false;
@@ -303,7 +302,7 @@ public class InitCoin : MonoBehaviour
             }
         }
 
-        if (VB.Init.IsLevelUp && !GameDataManager.GameData.LevelReward.IsGiven)
+        if (GameDataManager.GameData.LevelReward.IsLevelUp && !GameDataManager.GameData.LevelReward.IsGiven)
         {
             VB.Init.IsLevelUp = false;
             // IsGiven is set before paying out, so the reward cannot be paid twice.

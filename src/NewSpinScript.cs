@@ -183,9 +183,12 @@ public class NewSpinScript : MonoBehaviour
         sumSite = -sumSite * 20;
         Debug.Log("resultIndex:" + resultIndex + ",旋转:" + sumSite + ",中奖信息:" + _XmlConfig.Spin.Spin_1.ItemList[resultIndex].RewardType + "," + _XmlConfig.Spin.Spin_1.ItemList[resultIndex].value);
         // Turning by the negative offset brings the picked sector to the top. SetUpdate(true)
-        // keeps the tween running while Time.timeScale is 0.
+        // keeps the tween running while Time.timeScale is 0. The sector's prize is then collected
+        // and the Turntable quest counts the spin.
         transform.DORotate(new Vector3(0, 0, sumSite), 6, RotateMode.FastBeyond360).SetEase(Ease.OutQuint).SetUpdate(true).OnComplete(() =>
         {
+            GameObject.Find("Main Camera").GetComponent<PlayScene>().Collect(_XmlConfig.Spin.Spin_1.ItemList[resultIndex].value, transform.position, _XmlConfig.Spin.Spin_1.ItemList[resultIndex].RewardType);
+            VB.Init.IsQuestCompleted(TaskType.Turntable, 1);
         });
     }
 

@@ -557,10 +557,9 @@ public abstract class PlayScene : MonoBehaviour
                         }
                         else
                         {
-                            // The number of AddRewardCoins messages comes from the count of
-                            // DailyReward entries, not from Reward. The receiver must be on this
-                            // GameObject.
-                            for (int j = dq.DailyReward.Count, k = 0; k < j; k++)
+                            // One AddRewardCoins message per unit of Reward. The receiver must be
+                            // on this GameObject.
+                            for (int j = dq.DailyReward[i].Reward, k = 0; k < j; k++)
                             {
                                 this.SendMessage("AddRewardCoins", new ItemProperty()
                                 {

@@ -188,14 +188,14 @@ public class SkillCard : MonoBehaviour
         // upDetail is read before FinishSkillItem runs, so the items that fly off are those of the
         // level just completed.
         SkillManager.Instance.FinishSkillItem(SkillId);
-        foreach (var item in upDetail.RequireItems)
+        foreach (var item in xmlData.LevelList[xmlData.LevelList.Count - 1].RequireItems)
         {
             if (index > FavItemImageList.Count)
                 break;
             // These waits add up. For three items they are 0.1 + 0.2 + 0.3 = 0.6 s before the last
             // item starts.
             yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.1f * index + 0.1f));
-            StartItemEffect(index);
+            if (upDetail.RequireItems.ContainsKey(item.Key)) StartItemEffect(index);
             index++;
         }
         SkillIcon.transform.DOShakeScale(0.4f, new Vector3(0.3f, 0.3f, 0f), 10).SetDelay(0.8f).SetUpdate(true);
@@ -270,13 +270,13 @@ public class SkillCard : MonoBehaviour
     {
         if (GameDataManager.GameData.PlayerLevel < xmlData.LevelList[0].LimitLevel)
             return;
-        // index selects the n-th entry in RequireItems enumeration order. upSkillLevel is set only
-        // by the unlocked branch of Refresh, which the level check above requires.
-        if (index >= upSkillLevel.RequireItems.Count)
+        // index selects the n-th slot, laid out in the last level's RequireItems order. upSkillLevel
+        // is set only by the unlocked branch of Refresh, which the level check above requires.
+        if (index >= xmlData.LevelList[xmlData.LevelList.Count - 1].RequireItems.Count)
             return;
         int idx = 0;
         favId = -1;
-        foreach (var item in upSkillLevel.RequireItems)
+        foreach (var item in xmlData.LevelList[xmlData.LevelList.Count - 1].RequireItems)
         {
             if (idx == index)
             {
@@ -285,7 +285,7 @@ public class SkillCard : MonoBehaviour
             }
             idx++;
         }
-        if (favId == -1)//没升级条件
+        if (favId == -1 || !upSkillLevel.RequireItems.ContainsKey(favId))//没升级条件
             return;
         if (VB.Init.NewFavItemList[favId] < 0)
             return;
@@ -329,7 +329,7 @@ public class SkillCard : MonoBehaviour
         int idx = 0;
         if (favId == -1)
             return;
-        foreach (var item in upSkillLevel.RequireItems)
+        foreach (var item in xmlData.LevelList[xmlData.LevelList.Count - 1].RequireItems)
         {
             if (favId == item.Key)
                 break;
@@ -348,7 +348,7 @@ public class SkillCard : MonoBehaviour
             // panel.
             int diamond = (upSkillLevel.RequireItems[favId] - VB.Init.NewFavItemList[favId]) * favItem.BuyDiamond;
             System.Action cb = null;
-            if (GameDataManager.GameData.PlayerDiamond > diamond)
+            if (GameDataManager.GameData.PlayerDiamond >= diamond)
             {
                 // Gems are taken now. The items are only granted when the message's button
                 // callback runs.

@@ -55,13 +55,13 @@ public class SpecialPackagePageScript : MonoBehaviour
         switch (index)
         {
             case 0:
-                // Once Buy has been pressed, even without enough gems, close and back do nothing.
+                // Once the package is bought, close and back do nothing.
                 if (!buy) Destroy(gameObject);
                 break;
             case 1:
-                buy = true;
                 if (GameDataManager.GameData.PlayerDiamond >= package.Price)
                 {
+                    buy = true;
                     GameDataManager.Init.DiamondChange(-package.Price, "SpecialPackage");
                     var playScene = GameObject.Find("Main Camera").GetComponent<PlayScene>();
                     // The coroutine runs on PlayScene so it keeps going after this page is

@@ -55,6 +55,7 @@ public class SpinLightScript : MonoBehaviour
             {
                 lightTimer = 0.067f;
                 lightList[header].sprite = strong;
+                lightList[header].gameObject.SetActive(true);
                 // Once the header is more than 6 lights ahead, each step turns off the tail light.
                 // This moves a band of 7 lights around the ring.
                 if (header - tail > 6 || tail != 0)
