@@ -10,7 +10,6 @@ using UnityEngine.UI;
 /// </summary>
 public class AchieveAlterPanel : MonoBehaviour
 {
-    public Image Icon;
     public Text CoinText;
     public Text GemText;
 
@@ -36,8 +35,6 @@ public class AchieveAlterPanel : MonoBehaviour
             int.TryParse(reward[1], out diamond);
         }
 
-        Icon.sprite = Resources.Load<Sprite>("Textures/AchieveScene/On/" + achieveIndex);
-        Icon.SetNativeSize();
         CoinText.text = coin.ToString();
         GemText.text = diamond.ToString();
 
@@ -62,11 +59,11 @@ public class AchieveAlterPanel : MonoBehaviour
         {
             if (coin > 0)
             {
-                playScene.CollectCoin(0, coin, Icon.transform.position, TaskRewardType.Coin);
+                playScene.CollectCoin(0, coin, transform.position, TaskRewardType.Coin);
             }
             if (diamond > 0)
             {
-                playScene.CollectCoin(0, diamond, Icon.transform.position, TaskRewardType.Diamond);
+                playScene.CollectCoin(0, diamond, transform.position, TaskRewardType.Diamond);
             }
         }
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Achievement list (GardenScene OnClick 18), built like SkillPanel: one row per AItem in config
-/// order, each showing its icon, name, tier and progress toward the current tier's target. Rewards
+/// order, each showing its name, tier and progress toward the current tier's target. Rewards
 /// are claimed in AchieveAlterPanel when a tier is reached.
 /// </summary>
 public class AchievePanel : MonoBehaviour
@@ -67,7 +67,6 @@ public class AchievePanel : MonoBehaviour
             bool done = level >= tiers;
 
             Transform item = items[i];
-            item.Find("im_icon").GetComponent<Image>().sprite = Resources.Load<Sprite>("Textures/AchieveScene/On/" + id);
             item.Find("lb_name").GetComponent<Text>().text = LanguageService.Instance.GetFromFile("UI", "Achieve" + id, string.Empty, target);
             item.Find("lb_level").GetComponent<Text>().text = level + "/" + tiers;
             item.Find("lb_progress").GetComponent<Text>().text = done
@@ -104,9 +103,5 @@ public class AchievePanel : MonoBehaviour
     {
         ADController.Init.LoadLevelCheck(true);
         BackKeyManager.Init.RescindDelegate("AchievePanel");
-        if (Instance == this)
-        {
-            Instance = null;
-        }
     }
 }

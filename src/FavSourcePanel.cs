@@ -81,13 +81,6 @@ public class FavSourcePanel : MonoBehaviour
 
     void OnDestroy()
     {
-        if (BackKeyManager.Init != null)
-        {
-            BackKeyManager.Init.RescindDelegate("FavSourcePanel");
-        }
-        if (Instance == this)
-        {
-            Instance = null;
-        }
+        BackKeyManager.Init.RescindDelegate("FavSourcePanel");
     }
 }

@@ -38,12 +38,4 @@ public class NewModelSlot : MonoBehaviour
             Lights[i].SetActive(i < count);
         }
     }
-
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
 }

@@ -25,7 +25,6 @@ public class SlotMove : MonoBehaviour
 
     private GameObject mainCamera;
     private Vector3 baseScale;
-    private readonly HashSet<GameObject> entered = new HashSet<GameObject>();
     private int pending;
     private bool spinning;
 
@@ -104,21 +103,15 @@ public class SlotMove : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Only the game's coins and items count, each once.
-        if (SpecialManager.GetInstance().GetItemProperty(other.name.Replace("(Clone)", string.Empty)).Name == "NULL")
+        // Only the game's coins and items count.
+        if (SpecialManager.GetInstance().GetItemProperty(other.name.Replace("(Clone)", string.Empty)).Name != "NULL")
         {
-            return;
+            Enter();
         }
-        entered.RemoveWhere(go => go == null);
-        if (!entered.Add(other.gameObject))
-        {
-            return;
-        }
-        Enter();
     }
 
     /// <summary>A coin in the box: one round for the machine, the quest and the goal.</summary>
-    public void Enter()
+    void Enter()
     {
         GameData data = GameDataManager.GameData;
         if (data.EnterSlotCount > 0)
@@ -169,7 +162,7 @@ public class SlotMove : MonoBehaviour
     }
 
     /// <summary>One round: the prize won, or null.</summary>
-    public static SlotItem Draw()
+    static SlotItem Draw()
     {
         SlotBonus slot = XmlConfigManager.Init._XmlConfig.Slot;
         GameData data = GameDataManager.GameData;

@@ -24,15 +24,8 @@ namespace UnityUtilities
 
         void Awake()
         {
-            if (instance == null)
-            {
-                instance = this;
-                DontDestroyOnLoad(gameObject);
-            }
-            else if (instance != this)
-            {
-                Destroy(this);
-            }
+            instance = this;
+            DontDestroyOnLoad(gameObject);
         }
     }
 }
