@@ -566,6 +566,8 @@ public class ShopScene : MonoBehaviour
                             GameDataManager.Init.DiamondChange(-wall_total, "BuyItem", "Wall", wall_count, "BuyItem");
                             SendNotice(wall_count, "PROPS");
                         });
+
+                        Confirm("WALL", wall_total, wall_count, callback);
                     }
                     else
                     {
