@@ -18,6 +18,8 @@ namespace Game.Tests
         public World()
         {
             Player.Reset();
+            // The game's state (VB) is a plain static singleton: each test starts with a new one.
+            VB.ReloadData();
             SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = SaveFolder;
             Application.logMessageReceived += OnLog;
