@@ -84,7 +84,7 @@ public class ADScript : MonoBehaviour {
 			else
 			{
 				shine.SetActive(false);
-				transform.DOLocalMoveX(end.position.x, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(SendSortBtnMessage);
+				transform.DOMoveX(end.position.x, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(SendSortBtnMessage);
 				hideTime = -1f;
 			}
 		}
@@ -216,13 +216,13 @@ public class ADScript : MonoBehaviour {
 			case AchieveRewardType.Diamond:
 				sp = Resources.Load<Sprite>("Textures/PlayScene/im_jew");
 				targetPos = cvs_Main.transform.Find("go_Diamond").transform.localPosition + new Vector3(-38, 3, 0);
-				lb_count.text = "+" + XmlConfigManager.Init._XmlConfig.Common.AD_Diamond;
+				lb_count.text = "+" + currencyAwarded;
 				break;
 			case AchieveRewardType.Coin:
 			default:
 				sp = Resources.Load<Sprite>("Textures/PlayScene/im_coin");
 				targetPos = cvs_Main.transform.Find("go_Coin").transform.localPosition + new Vector3(-38 + 23, 0, 0);
-				lb_count.text = "+" + XmlConfigManager.Init._XmlConfig.Common.AD_Coin;
+				lb_count.text = "+" + currencyAwarded;
 
 				break;
 

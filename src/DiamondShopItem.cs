@@ -4,11 +4,11 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Shop tile for a gem pack or a coin pack (ShopScene.DiamondShopItems / CoinShopItems; the
-/// inherited type says which). Gem pack index is IAPInterface.IDs[index], sold through the store
-/// at the price the store reports (IAPInterface.skusInfo), or its USD list price when the store
-/// gives none; IAPInterface pays the purchase. Coin packs cost gems: pack index gives ten coins per
-/// gem of gem pack index, as the store's coin products do (200 coins beside 20 gems, IAPInterface.InitIAP),
-/// and are paid through ShopScene.BuyCompleteCoin after the shop's confirmation.
+/// inherited type says which). Gem pack i is IAPInterface.IDs[i], bought through the store at the
+/// price it reports (IAPInterface.skusInfo), else at its USD list price; IAPInterface pays it.
+/// Coin pack i costs the gems of gem pack i and gives ten coins per gem, as the store's coin
+/// products stand beside its gem products (200 coins / 20 gems, IAPInterface.InitIAP); it is paid
+/// through ShopScene.BuyCompleteCoin once the shop's confirmation is accepted.
 /// </summary>
 public class DiamondShopItem : ShopItem
 {

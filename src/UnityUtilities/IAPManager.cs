@@ -12,8 +12,6 @@ namespace UnityUtilities
     /// </summary>
     public class IAPManager
     {
-        private static bool _initialized;
-
         private Product[] _products = new Product[0];
 
         public event Action<Product, PurchaseFailureReason> OnPurchaseFailed;
@@ -26,14 +24,9 @@ namespace UnityUtilities
 
         public static IAPManager Instance { get; private set; }
 
-        /// <summary>A repeat call keeps the first settings.</summary>
+        /// <summary>Each call starts a new manager: the subscribers of an earlier one (a restarted game's) are dropped.</summary>
         public static void Initialize(IAPSettings settings)
         {
-            if (_initialized)
-            {
-                return;
-            }
-
             Instance = new IAPManager();
             var definitions = new List<(string, string, ProductType)>();
             foreach (MarketProduct p in settings.Products)
@@ -44,7 +37,6 @@ namespace UnityUtilities
                 }
             }
             Instance._products = StoreStandIn.Initialize(definitions);
-            _initialized = true;
             Debugger.Debug("IAPManager initialized with {0} products (sandbox {1}).", Instance._products.Length, settings.SandboxEnabled);
         }
 
