@@ -95,12 +95,13 @@ public class ChipErupt : MonoBehaviour
                     if (effect == SpecialEffect.Coin150)
                     {
                         VB.Init.AddSlotReward.RemoveAt(i);
+                        // The 150 coins are paid after the coin reaches the counter, and only while
+                        // still pending: a pause meanwhile has paid them through ClearCache.
+                        GameDataManager.Init.CoinChange(150, "SlotReward");
                         break;
                     }
                 }
             }
-            // The 150 coins are paid only after the coin reaches the counter.
-            GameDataManager.Init.CoinChange(150, "SlotReward");
             Amount = -3;
             time = 0;
             Destroy(this.gameObject);

@@ -179,6 +179,9 @@ public class SkillCard : MonoBehaviour
         // Real-time waits and SetUpdate(true) tweens keep the sequence running even when
         // Time.timeScale is 0.
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.5f));
+        // An effect started meanwhile (items landing together) may have used the items already.
+        if (!SkillManager.Instance.CheckSkillItemFinish(SkillId))
+            yield break;
         int level = VB.Init.SkillList[SkillId];
         if (level >= xmlData.LevelList.Count)
             level--;

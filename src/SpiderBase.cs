@@ -73,7 +73,7 @@ public class SpiderBase : MonoBehaviour
                         {
                             var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                             RaycastHit hit;
-                            Physics.Raycast(ray, out hit);
+                            if (!Physics.Raycast(ray, out hit)) break; // a tap that hits nothing picks nothing
                             var name = hit.transform.gameObject.name;
 
                             // Only spawned objects, whose names contain "(Clone)", can be picked.

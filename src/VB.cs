@@ -753,8 +753,8 @@ public class VB
     }
 
     /// <summary>
-    /// Applies every queued reward and then empties its queue, so running it twice does not pay
-    /// twice.
+    /// Applies every queued reward and then zeroes its queue, so running it twice does not pay
+    /// twice; the keys stay for collect effects still in flight, which read them on landing.
     /// </summary>
     public void ClearCache(bool isClearList)
     {
@@ -764,7 +764,7 @@ public class VB
             {
                 GameDataManager.Init.CoinChange(i.Value, "Collect");
             }
-            AddCoins.Clear();
+            AddCoins = AddCoins.ToDictionary(i => i.Key, i => 0);
         }
         if (AddDiamonds != null)
         {
@@ -772,7 +772,7 @@ public class VB
             {
                 GameDataManager.Init.DiamondChange(i.Value, "Collect");
             }
-            AddDiamonds.Clear();
+            AddDiamonds = AddDiamonds.ToDictionary(i => i.Key, i => 0);
         }
         if (AddExp != null)
         {
@@ -781,7 +781,7 @@ public class VB
                 GameDataManager.GameData.PlayerExp += i.Value;
                 GameDataManager.GameData.PlayerLevelExp += i.Value;
             }
-            AddExp.Clear();
+            AddExp = AddExp.ToDictionary(i => i.Key, i => 0);
         }
         if (AddWall != null)
         {
@@ -789,7 +789,7 @@ public class VB
             {
                 GameDataManager.Init.ItemChange("Wall", i.Value, i.Key);
             }
-            AddWall.Clear();
+            AddWall = AddWall.ToDictionary(i => i.Key, i => 0);
         }
         if (AddPush != null)
         {
@@ -797,7 +797,7 @@ public class VB
             {
                 GameDataManager.Init.ItemChange("Push", i.Value, i.Key);
             }
-            AddPush.Clear();
+            AddPush = AddPush.ToDictionary(i => i.Key, i => 0);
         }
         if (AddSpider != null)
         {
@@ -805,7 +805,7 @@ public class VB
             {
                 GameDataManager.Init.ItemChange("Spider", i.Value, i.Key);
             }
-            AddSpider.Clear();
+            AddSpider = AddSpider.ToDictionary(i => i.Key, i => 0);
         }
         if (AddSlotLarger != null)
         {
@@ -813,7 +813,7 @@ public class VB
             {
                 GameDataManager.Init.ItemChange("SlotLarger", i.Value, i.Key);
             }
-            AddSlotLarger.Clear();
+            AddSlotLarger = AddSlotLarger.ToDictionary(i => i.Key, i => 0);
         }
         if (AddGift != null)
         {
