@@ -269,7 +269,7 @@ public class IAPInterface : MonoBehaviour
         }
         else
         {
-            this.msgPanel.Content.SetText("Common", _title, Language.LanguageService.Instance.GetFromFile("Common", _name));
+            this.msgPanel.Content.SetText("Common", _title, (object)Language.LanguageService.Instance.GetFromFile("Common", _name));
             this.msgPanel.ButtonText.SetText("Common", "OK");
         }
     }

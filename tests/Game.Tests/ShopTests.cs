@@ -145,6 +145,7 @@ namespace Game.Tests
                 Assert.True(data.Premium);
                 Assert.Equal(2, data.HistoryOrderID.Count);
                 Assert.True(IAPInterface.Init.transform.Find("Canvas").gameObject.activeSelf);
+                Assert.Equal("You got coins!", IAPInterface.Init.transform.Find("Canvas/panel").GetComponent<MessagePanel>().Content.Text.text);
 
                 // A payer is offered the limited bonus; its popup is made as OfferScript.popup makes it.
                 offers.CheckOffer();
