@@ -21,7 +21,7 @@ static class Program
             Console.WriteLine("[host] game servers stand-in on " + servers.ProxyUrl);
             FirstScene.Build();
             var tips = GameObject.Find("tips").GetComponent<Text>();
-            string tip = null, scene = null;
+            string tip = string.Empty, scene = null;
             int step = -1;
             bool reached = Player.RunUntil(() =>
             {

@@ -14,7 +14,7 @@ public class NetworkTime
         this.callback = callback;
     }
 
-    IEnumerable Start()
+    IEnumerator Start()
     {                
         var www = new WWW(ntpServer);
         yield return www;
@@ -46,6 +46,7 @@ public class NetworkTime
 
     public static void NowUtc(System.Action<bool, DateTime> completed)
     {                
-        new NetworkTime(completed).Start();        
+        // Runs as a coroutine on the persistent TimeManager.
+        TimeManager.Init.StartCoroutine(new NetworkTime(completed).Start());
     }
 }
