@@ -1,6 +1,5 @@
 using ServerStandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -8,11 +7,6 @@ namespace Game.Tests
 {
     public class BootTests
     {
-        static bool RunToGarden()
-        {
-            return Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f);
-        }
-
         [Fact]
         public void BootGoesFromTheSplashThroughTheLoaderToGardenScene()
         {
@@ -23,7 +17,7 @@ namespace Game.Tests
                 var tips = GameObject.Find("tips").GetComponent<Text>();
                 Player.Frame();
                 Assert.False(string.IsNullOrEmpty(tips.text));
-                Assert.True(RunToGarden());
+                Assert.True(World.RunUntilScene("GardenScene"));
                 Assert.True(TimeManager.Init.Sync);
                 Assert.Equal(1, LoadingOrder.Instance.Progress);
                 Assert.Equal(1, GameDataManager.GameData.LaunchCount);

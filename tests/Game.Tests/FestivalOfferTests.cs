@@ -4,7 +4,6 @@ using System.Threading;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -30,7 +29,7 @@ namespace Game.Tests
             new GameObject("probe").AddComponent<LoadProbe>();
             if (atStep6 != null && Player.RunUntil(() => LoadingOrder.Instance.LoadingStep >= 6, 30f))
                 atStep6();
-            return Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f);
+            return World.RunUntilScene("GardenScene");
         }
 
         [Fact]

@@ -44,8 +44,7 @@ namespace Game.Tests
 
             public Garden(int level = 1)
             {
-                FirstScene.Build();
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+                Assert.True(World.BootToGarden());
                 GameDataManager.GameData.GuideIndex = 10;
                 GameDataManager.GameData.PlayerLevel = level;
                 // As while an achievement's pop-up is open: its prefab is not written, and achievements are not these jobs.

@@ -14,8 +14,7 @@ namespace Game.Tests
     {
         static GameData BootToGarden()
         {
-            FirstScene.Build();
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+            Assert.True(World.BootToGarden());
             GameDataManager.GameData.GuideIndex = 10;
             GameDataManager.GameData.PlayerLevel = 10;
             return GameDataManager.GameData;

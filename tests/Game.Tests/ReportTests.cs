@@ -12,8 +12,7 @@ namespace Game.Tests
         // Boots to GardenScene and sets the reports working, as PlayScene.Start does there.
         static void BootAndWork()
         {
-            FirstScene.Build();
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+            Assert.True(World.BootToGarden());
             ReportScript.Init.Working();
         }
 
@@ -89,8 +88,7 @@ namespace Game.Tests
             {
                 servers.PendingReissues.Add("gem.50");
                 servers.PendingReissues.Add("coin.2000");
-                FirstScene.Build();
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+                Assert.True(World.BootToGarden());
                 int gems = GameDataManager.GameData.PlayerDiamond, coins = GameDataManager.GameData.PlayerCoins;
 
                 ReportScript.Init.Working();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using ServerStandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -84,8 +83,7 @@ namespace Game.Tests
             using (var world = new World())
             using (var servers = GameServers.StartAsProxy())
             {
-                FirstScene.Build();
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+                Assert.True(World.BootToGarden());
                 Assert.False(PlayerPrefs.HasKey(SaveKey));
                 GameDataManager.GameData.PlayerCoins = 10;
                 Player.Pause(true);
@@ -106,8 +104,8 @@ namespace Game.Tests
                 {
                     common.ReCheckNetwork = recheck;
                 }
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "SplashScene", 5f));
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+                Assert.True(World.RunUntilScene("SplashScene", 5f));
+                Assert.True(World.RunUntilScene("GardenScene"));
                 Player.Run(1f);
                 Assert.Equal(2, GameDataManager.GameData.LaunchCount);
                 int paid = GameDataManager.GameData.PlayerCoins - 10;

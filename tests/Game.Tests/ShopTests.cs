@@ -18,8 +18,7 @@ namespace Game.Tests
         internal static GameServers Boot()
         {
             var servers = GameServers.StartAsProxy();
-            FirstScene.Build();
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+            Assert.True(World.BootToGarden());
             return servers;
         }
 

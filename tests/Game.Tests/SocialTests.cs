@@ -24,8 +24,7 @@ namespace Game.Tests
             using (var world = new World())
             using (var servers = GameServers.StartAsProxy())
             {
-                FirstScene.Build();
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+                Assert.True(World.BootToGarden());
                 try { test(world, servers); }
                 finally { FacebookSignIn.TestUser = null; FacebookSignIn.LogOut(); }
             }

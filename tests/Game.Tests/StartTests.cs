@@ -47,8 +47,7 @@ namespace Game.Tests
             using (var servers = GameServers.StartAsProxy())
             {
                 servers.Route("time.example", "/time", r => Response.Text(body, status));
-                FirstScene.Build();
-                Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "GardenScene", 60f));
+                Assert.True(World.BootToGarden());
                 Assert.True(TimeManager.Init.SyncComplete);
                 Assert.False(TimeManager.Init.Sync);
                 Assert.True(GameDataManager.Init.IsInited);

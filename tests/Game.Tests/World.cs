@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine stand-in and the game's singletons are static: tests run one at a time.
@@ -23,6 +24,19 @@ namespace Game.Tests
             SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = SaveFolder;
             Application.logMessageReceived += OnLog;
+        }
+
+        /// <summary>Runs frames until the named scene is the active one (false after maxSeconds).</summary>
+        public static bool RunUntilScene(string name, float maxSeconds = 60f)
+        {
+            return Player.RunUntil(() => SceneManager.GetActiveScene().name == name, maxSeconds);
+        }
+
+        /// <summary>Builds the first scene as the host does and boots to GardenScene.</summary>
+        public static bool BootToGarden()
+        {
+            FirstScene.Build();
+            return RunUntilScene("GardenScene");
         }
 
         void OnLog(string condition, string stackTrace, LogType type)
