@@ -35,7 +35,8 @@ namespace Language
         private readonly Dictionary<string, Dictionary<string, string>> tables = new Dictionary<string, Dictionary<string, string>>();
 
         /// <summary>
-        /// Starts as the system language, with the names CurrentLanguage and FontHelper use.
+        /// Starts as CurrentLanguage.Language: the saved language, else the system language with
+        /// the names FontHelper uses.
         /// </summary>
         public LanguageInfo Language
         {
@@ -43,12 +44,7 @@ namespace Language
             {
                 if (language == null)
                 {
-                    if (Application.systemLanguage == SystemLanguage.Chinese)
-                        language = new LanguageInfo("Chinese");
-                    else if (Application.systemLanguage == SystemLanguage.ChineseTraditional)
-                        language = new LanguageInfo("Traditional");
-                    else
-                        language = new LanguageInfo(Application.systemLanguage.ToString());
+                    language = new LanguageInfo(CurrentLanguage.Language);
                 }
                 return language;
             }
