@@ -34,7 +34,7 @@ public static class FirstScene
         social.AddComponent<SocialManager>();
 
         var festival = new GameObject("FestivalConfigManager");
-        Child(Child(festival, "Canvas"), "panel").AddComponent<MessagePanel>();
+        Panel(Child(Child(festival, "Canvas"), "panel"));
         // The festival panel is a prefab part shown only when a festival is on: it starts hidden.
         var panel = Child(festival, "cvs_Festival");
         panel.SetActive(false);
@@ -96,7 +96,7 @@ public static class FirstScene
     }
 
     /// <summary>The child at a path such as "a/b", made where it is missing.</summary>
-    static GameObject Part(GameObject root, string path)
+    public static GameObject Part(GameObject root, string path)
     {
         foreach (var name in path.Split('/'))
         {

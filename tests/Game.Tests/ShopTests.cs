@@ -25,12 +25,7 @@ namespace Game.Tests
         /// <summary>The object at path under root, made where missing.</summary>
         internal static GameObject At(GameObject root, string path)
         {
-            foreach (string name in path.Split('/'))
-            {
-                Transform t = root.transform.Find(name);
-                root = t != null ? t.gameObject : FirstScene.Child(root, name);
-            }
-            return root;
+            return FirstScene.Part(root, path);
         }
 
         /// <summary>
