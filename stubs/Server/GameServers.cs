@@ -97,17 +97,15 @@ namespace ServerStandIn
 
         public void Dispose()
         {
+            // Read before Stop: a stopped listener no longer knows its port.
+            string url = ProxyUrl;
             running = false;
             listener.Stop();
-            if (Environment.GetEnvironmentVariable("http_proxy") == ProxyUrlOrNull())
-                Environment.SetEnvironmentVariable("http_proxy", null);
-            if (Environment.GetEnvironmentVariable("https_proxy") == ProxyUrlOrNull())
-                Environment.SetEnvironmentVariable("https_proxy", null);
-        }
-
-        private string ProxyUrlOrNull()
-        {
-            try { return ProxyUrl; } catch { return null; }
+            foreach (string name in new[] { "http_proxy", "https_proxy" })
+            {
+                if (Environment.GetEnvironmentVariable(name) == url)
+                    Environment.SetEnvironmentVariable(name, null);
+            }
         }
 
         private void Serve()
