@@ -35,8 +35,7 @@ namespace Language
         private readonly Dictionary<string, Dictionary<string, string>> tables = new Dictionary<string, Dictionary<string, string>>();
 
         /// <summary>
-        /// Starts as CurrentLanguage.Language: the saved language, else the system language with
-        /// the names FontHelper uses.
+        /// Starts as the system language, with the names CurrentLanguage and FontHelper use.
         /// </summary>
         public LanguageInfo Language
         {
@@ -44,7 +43,12 @@ namespace Language
             {
                 if (language == null)
                 {
-                    language = new LanguageInfo(CurrentLanguage.Language);
+                    if (Application.systemLanguage == SystemLanguage.Chinese)
+                        language = new LanguageInfo("Chinese");
+                    else if (Application.systemLanguage == SystemLanguage.ChineseTraditional)
+                        language = new LanguageInfo("Traditional");
+                    else
+                        language = new LanguageInfo(Application.systemLanguage.ToString());
                 }
                 return language;
             }
