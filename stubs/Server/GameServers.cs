@@ -59,7 +59,9 @@ namespace ServerStandIn
 
         public GameServers()
         {
-            Route("time.example", "/time", r => Response.Text(DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()));
+            // TimeManager's and NetworkTime's time hosts.
+            foreach (var host in new[] { "time.example", "timeserver.example" })
+                Route(host, "/time", r => Response.Text(DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()));
             OfferAndFestivalRoutes();
             TrackingRoutes();
             SocialRoutes();
