@@ -68,7 +68,7 @@ public class ChipErupt : MonoBehaviour
             // -1 stops this block and spawning from running again, and -3 marks the end after
             // payout or when no target exists.
             Amount = -1;
-            Effect.SetActive(false);
+            if (Effect != null) Effect.SetActive(false);
             time = 3;
             EndEffect();
         }

@@ -12,13 +12,13 @@ public class CurrentLanguage
             if (GameDataManager.GameData == null || string.IsNullOrEmpty(GameDataManager.GameData.Language))
             {
                 if (string.IsNullOrEmpty(language)) language = Application.systemLanguage.ToString();
-                // Chinese system languages are remapped on every read to the names FontHelper
-                // switches on.
-                if (Application.systemLanguage == SystemLanguage.Chinese)
+                // Chinese system language names are remapped to the names FontHelper switches on;
+                // a language set by SetLanguage stays.
+                if (language == SystemLanguage.Chinese.ToString())
                 {
                     language = "Chinese";
                 }
-                else if (Application.systemLanguage == SystemLanguage.ChineseTraditional)
+                else if (language == SystemLanguage.ChineseTraditional.ToString())
                 {
                     language = "Traditional";
                 }

@@ -18,7 +18,7 @@ public class DelaySchedule : MonoBehaviour
 {
     public static DelaySchedule Instance;
 
-    private List<ScheduleItem> _items;
+    private List<ScheduleItem> _items = new List<ScheduleItem>();
     
 	void Awake ()
 	{
@@ -33,13 +33,6 @@ public class DelaySchedule : MonoBehaviour
             Instance = this;
 	    }
 	}
-
-    void Start()
-    {
-        // The list is created in Start, so StartSchedule before Start throws. Update skips the
-        // loop while the list is null.
-        _items = new List<ScheduleItem>();
-    }
 
     public void StartSchedule(float delayTime, object args, Action<object> action)
     {

@@ -363,7 +363,7 @@ public class GardenScene : PlayScene
         }
 
 
-        if (GameDataManager.GameData.SlotBoxInfo[(int)VB.Init.CurrentMachine] != null && GameDataManager.GameData.SlotBoxInfo[(int)VB.Init.CurrentMachine].bigTime > 0)
+        if (GameDataManager.GameData.SlotBoxInfo != null && GameDataManager.GameData.SlotBoxInfo[(int)VB.Init.CurrentMachine] != null && GameDataManager.GameData.SlotBoxInfo[(int)VB.Init.CurrentMachine].bigTime > 0)
         {
             im_Prop_Slot_Pgs.fillAmount = GameDataManager.GameData.SlotBoxInfo[(int)VB.Init.CurrentMachine].bigTime / 15;
         }

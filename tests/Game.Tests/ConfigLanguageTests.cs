@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Language;
 using ServerStandIn;
@@ -55,6 +56,17 @@ namespace Game.Tests
                 LanguageService.Instance.Language = new LanguageInfo("German");
                 Assert.Equal("Collect treasures", LanguageService.Instance.GetFromFile("UI", "DQP.Favo"));
                 LanguageService.Instance.Language = null;
+
+                // With no saved language, a language chosen on a Chinese system holds.
+                CultureInfo system = CultureInfo.CurrentUICulture;
+                CultureInfo.CurrentUICulture = new CultureInfo("zh-CN");
+                GameDataManager.GameData = null;
+                CurrentLanguage.SetLanguage(null);
+                Assert.Equal("Chinese", CurrentLanguage.Language);
+                CurrentLanguage.SetLanguage("English");
+                Assert.Equal("English", CurrentLanguage.Language);
+                CurrentLanguage.SetLanguage(null);
+                CultureInfo.CurrentUICulture = system;
             }
         }
 

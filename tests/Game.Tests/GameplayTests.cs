@@ -138,6 +138,7 @@ namespace Game.Tests
             {
                 var garden = new Garden();
                 var data = GameDataManager.GameData;
+                data.SlotBoxInfo = null; // a save with no slot box list, which Start allows for
                 int coins = data.PlayerCoins;
                 Assert.Equal(5, data.CoinInHand);
                 for (int i = 0; i < 6; i++)
@@ -417,6 +418,17 @@ namespace Game.Tests
                 Player.Run(3f);
                 Assert.False(erupt);
                 Assert.Equal(coins + 150, GameDataManager.GameData.PlayerCoins);
+
+                // An effect whose shine is not assigned pays as well.
+                VB.Init.AddSlotReward.Add(SpecialEffect.Coin150);
+                var bare = garden.At<ChipErupt>("cvs_Main/cvs_UI/ChipEruptBare");
+                bare.chipPrefab = garden.At("prefabs/chip");
+                bare.Coin = garden.At("cvs_Main/cvs_UI/ChipEruptBare/coin");
+                bare.Amount = 1;
+                bare.Speed = erupt.Speed;
+                Player.Run(3f);
+                Assert.False(bare);
+                Assert.Equal(coins + 300, GameDataManager.GameData.PlayerCoins);
                 Assert.Empty(world.Errors);
             }
         }

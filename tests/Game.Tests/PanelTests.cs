@@ -242,6 +242,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AScheduleMadeBeforeTheSchedulersStartRunsAfterItsDelay()
+        {
+            using (var world = new World())
+            {
+                object got = null;
+                new GameObject("DelaySchedule").AddComponent<DelaySchedule>();
+                // As another script's Awake would, before the scheduler's Start has run.
+                DelaySchedule.Instance.StartSchedule(0.5f, 7, arg => got = arg);
+                Player.Run(0.25f);
+                Assert.Null(got);
+                Player.Run(0.5f);
+                Assert.Equal(7, got);
+                Assert.Empty(world.Errors);
+            }
+        }
+
+        [Fact]
         public void TheUtilitiesDemoStartsAnalyticsWithCrashReportingAndItsButtonsReachThePackageInfo()
         {
             using (var world = new World())
