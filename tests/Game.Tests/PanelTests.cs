@@ -242,13 +242,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AScheduleMadeBeforeTheSchedulersStartRunsAfterItsDelay()
+        public void AScheduleMadeBeforeTheSchedulersFirstFrameRunsAfterItsDelay()
         {
             using (var world = new World())
             {
                 object got = null;
                 new GameObject("DelaySchedule").AddComponent<DelaySchedule>();
-                // As another script's Awake would, before the scheduler's Start has run.
+                // As another script's Awake would, before the scheduler has run a frame.
                 DelaySchedule.Instance.StartSchedule(0.5f, 7, arg => got = arg);
                 Player.Run(0.25f);
                 Assert.Null(got);
