@@ -1399,14 +1399,14 @@ public class VB
         if (need > 0)
         {
             // The number of offline ticks is rounded up. For example, need 25 and count 10 give 3
-            // ticks. The interval is truncated to an int before scaling by 60.
+            // ticks. The interval, in seconds, is truncated to an int.
             var times = need/XmlConfigManager.Init._XmlConfig.Common.OfflineCoinCount;
             var last = need%XmlConfigManager.Init._XmlConfig.Common.OfflineCoinCount;
             if (last != 0)
             {
                 times++;
             }
-            time = times * (int)OfflineIntervals * 60;
+            time = times * (int)OfflineIntervals;
             // Uses notification id 1; ids 1–5 are the ones CancelNotice removes.
             AndroidNativeNotification.SendNotification(1, time,
                 LanguageService.Instance.GetFromFile("Common", "GAME_NAME"),
@@ -1518,7 +1518,7 @@ public class VB
     public MachineType CurrentMachine
     {
         get { return GameDataManager.GameData.DefaultMachine;}
-        set { GameDataManager.GameData.DefaultMachine = MachineType.Garden; }
+        set { GameDataManager.GameData.DefaultMachine = value; }
     }
 
     // 单词数据

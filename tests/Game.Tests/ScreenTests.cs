@@ -259,6 +259,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheUnlockPopupsGoButtonSwitchesToTheUnlockedMachine()
+        {
+            using (var world = new World())
+            {
+                Managers();
+                var unlock = Idle<UnlockScript>("Unlock");
+                unlock.machineType = MachineType.Courtyard;
+                unlock.Onclick(1);
+                Assert.Equal(MachineType.Courtyard, VB.Init.CurrentMachine);
+                Assert.Empty(world.Errors);
+            }
+        }
+
+        [Fact]
         public void TheClawLiftsAMagnetTogetherWithTheCoinsItHolds()
         {
             using (var world = new World())
