@@ -138,8 +138,8 @@ public class DailyRewardPage : MonoBehaviour
         {
             ps.Collect(XmlConfigManager.Init._XmlConfig.ContinuousDays.CItemList[2].Reward, DailyDayScripts[2].transform.position, XmlConfigManager.Init._XmlConfig.ContinuousDays.CItemList[2].RewardType);
         }
-        // Day 3's reward starts from item 2's position.
-        ps.Collect(XmlConfigManager.Init._XmlConfig.Continuous.CItemList[currentDay].Reward, DailyItemScripts[currentDay == 3 ? 2 : currentDay].transform.position, XmlConfigManager.Init._XmlConfig.Continuous.CItemList[currentDay].RewardType);
+        // Today's reward starts from today's item.
+        ps.Collect(XmlConfigManager.Init._XmlConfig.Continuous.CItemList[currentDay].Reward, DailyItemScripts[currentDay].transform.position, XmlConfigManager.Init._XmlConfig.Continuous.CItemList[currentDay].RewardType);
 
         // The increment has to come after the milestone checks above, and saving happens after all
         // changes.

@@ -31,7 +31,11 @@ public class ExpEffectBase : MonoBehaviour
 
     void OnDestroy()
     {
-        // The particle isn't parented to this object, so it must be destroyed here.
-        Destroy(trans_p.gameObject);
+        // The particle isn't parented to this object, so it must be destroyed here. trans_p is
+        // null if the object is destroyed before Start has run.
+        if (trans_p != null)
+        {
+            Destroy(trans_p.gameObject);
+        }
     }
 }

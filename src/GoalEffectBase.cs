@@ -180,7 +180,7 @@ public class GoalEffectBase : MonoBehaviour
         // first point still matches.
         transform.DOLocalJump(transform.localPosition, 10f, 3, 1.5f).SetEase(Ease.Linear).OnComplete(() =>
        {
-           transform.DOLocalPath(path, 1.5f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InOutQuad).OnComplete(() =>
+           transform.DOLocalPath(path, PathTime, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InOutQuad).OnComplete(() =>
            {
                switch (RewardType)
                {

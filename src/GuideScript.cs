@@ -10,6 +10,8 @@ public class GuideScript : MonoBehaviour {
 
     private Transform bg;
 
+    private bool closing;
+
 	// Use this for initialization
 	void Start () {
         // Zero offsets stretch the panel to fill its parent. Scale and bg rotation are reset
@@ -51,7 +53,13 @@ public class GuideScript : MonoBehaviour {
         switch (index)
         {
             case 0:
-                // GuideIndex advances once per close and stops at 6.
+                // GuideIndex advances once per close and stops at 6; presses during the
+                // rotate-out are ignored.
+                if (closing)
+                {
+                    break;
+                }
+                closing = true;
                 if (GameDataManager.GameData.GuideIndex < 6)
                 {
                     GameDataManager.GameData.GuideIndex += 1;

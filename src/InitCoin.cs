@@ -145,6 +145,7 @@ public class InitCoin : MonoBehaviour
                    
                     Vector3 pos = new Vector3(-5.5f,1.5f,-49);
                     go_Guide = CreatCoin("Coin_Spider", pos);
+                    checkArrow = true;
                 }
             }
             else if (GameDataManager.GameData.GuideIndex <= 4)

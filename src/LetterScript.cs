@@ -57,6 +57,8 @@ public class LetterScript : MonoBehaviour
     public void LightenLetter(string letter)
     {
         InitLetter(letter,true);
+        // A new flash replaces one still running, so only one cycles the light at a time.
+        StopAllCoroutines();
         StartCoroutine(FlashLight());
     }
 

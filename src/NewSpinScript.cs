@@ -82,8 +82,8 @@ public class NewSpinScript : MonoBehaviour
             {
                 var go = Instantiate(reward_text);
                 go.transform.SetParent(transform);
-                // Newly made labels for values of 100 or more sit at 65% of the radius. Smaller
-                // values sit at 70%.
+                // Labels for values of 100 or more sit at 65% of the radius. Smaller values sit at
+                // 70%.
                 go.transform.localPosition = new Vector3(x, y, 0) * (item.value >= 100 ? 0.65f : 0.7f);
                 go.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
                 go.transform.localScale = Vector3.one;
@@ -93,7 +93,7 @@ public class NewSpinScript : MonoBehaviour
             else
             {
                 TextList[i].text = item.value.ToString();
-                TextList[i].transform.localPosition = new Vector3(x, y, 0) * 0.7f;
+                TextList[i].transform.localPosition = new Vector3(x, y, 0) * (item.value >= 100 ? 0.65f : 0.7f);
                 TextList[i].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
             }
         }

@@ -47,7 +47,7 @@ public class PayTablePanel : MonoBehaviour
             {
                 go.transform.localPosition = new Vector3(0, 222 - (i + 6) * 116);
 
-                Tweener tweener = go.transform.DOLocalMoveY(222 - i * 118, 0.5f, false);
+                Tweener tweener = go.transform.DOLocalMoveY(222 - i * 116, 0.5f, false);
 
                 tweener.SetEase(Ease.OutQuart);
 

@@ -232,7 +232,7 @@ public class ShopScene : MonoBehaviour
     {
         // The item page uses a 100-high strip at -50, and its items drop 80.
         PropTransform.sizeDelta = new Vector2(0, 100);
-        PropTransform.transform.localPosition = new Vector3(CoinTransform.transform.localPosition.x, -50, 0f);
+        PropTransform.transform.localPosition = new Vector3(PropTransform.transform.localPosition.x, -50, 0f);
         propPageNativeAdScript.mRectTransform.DOScaleY(1, 0.5f).SetUpdate(true);
         for (int i = 0; i < PropItems.Count; i++)
         {

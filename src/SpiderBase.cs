@@ -206,10 +206,14 @@ public class SpiderBase : MonoBehaviour
                 go_Catch = null;
                 transform.position = new Vector3(0, 130, 50);
                 spiderMask.SetActive(true);
-                // The countdown stays hidden through guide step 4.
+                // The countdown stays hidden through guide step 4 and shows after it.
                 if (GameDataManager.GameData.GuideIndex <= 4)
                 {
                     im_countdown.SetActive(false);
+                }
+                else
+                {
+                    im_countdown.SetActive(true);
                 }
                 break;
             case SpiderState.Locking:

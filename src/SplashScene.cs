@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class SplashScene : MonoBehaviour
 {
-    bool isfirst = true;
+    static bool isfirst = true;
     private Text tips;
     void Start()
     {

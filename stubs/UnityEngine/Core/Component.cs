@@ -125,6 +125,11 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, args));
         }
 
+        public void StopAllCoroutines()
+        {
+            Player.StopCoroutines(this);
+        }
+
         /// <summary>Calls methodName after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time)
         {
