@@ -348,8 +348,10 @@ public class SkillCard : MonoBehaviour
         if (index == 1)//BUY
         {
             // The cost is recomputed from current counts, not taken from the value shown in the
-            // panel.
+            // panel; owning more than the level needs leaves nothing to buy.
             int diamond = (upSkillLevel.RequireItems[favId] - VB.Init.NewFavItemList[favId]) * favItem.BuyDiamond;
+            if (diamond < 0)
+                return;
             System.Action cb = null;
             if (GameDataManager.GameData.PlayerDiamond >= diamond)
             {

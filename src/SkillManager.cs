@@ -154,6 +154,9 @@ public class SkillManager : MonoBehaviour
             {
                 throw new Exception("升级技能失败,缺少收藏品Id:" + pair.Key + ",该技能需要 " + pair.Value + ",当前有:" + VB.Init.NewFavItemList[pair.Key]);
             }
+        }
+        foreach (var pair in skillLevel.RequireItems)
+        {
             VB.Init.NewFavItemList[pair.Key] -= pair.Value;
         }
         VB.Init.SkillList[skillDetail.Id] = VB.Init.SkillList[skillDetail.Id] + 1;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Language;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -101,6 +102,54 @@ namespace Game.Tests
                 Assert.Equal(garden, VB.Init.GardenFav);
                 Assert.Equal(favs, VB.Init.NewFavItemList);
                 Assert.Equal(skills, VB.Init.SkillList);
+            }
+        }
+        [Fact]
+        public void SkillItemsAreBoughtOnlyForAShortfallAndAFailedUpgradeKeepsEveryItem()
+        {
+            using (var world = new World())
+            using (ShopTests.Boot())
+            {
+                GameDataManager.GameData.PlayerLevel = 10;
+                var root = new GameObject("SkillPanel");
+                T Ui<T>(string path) where T : Component => ShopTests.At(root, path).AddComponent<T>();
+                var panel = root.AddComponent<SkillPanel>();
+                panel.ImageListPrefab = ShopTests.At(root, "images");
+                var message = Ui<MessagePanel>("message");
+                message.Content = message.ButtonText = Ui<Text>("message/text").gameObject.AddComponent<LanguageText>();
+                panel.messagePanel = message.gameObject;
+                var source = Ui<FavSourcePanel>("source");
+                source.NameText = source.CountText = source.SourceText = source.BuyPriceText = Ui<Text>("source/text");
+                source.Icon = Ui<Image>("source/icon");
+                source.btn_Buy = Ui<Button>("source/buy");
+                source.btn_Sell = Ui<Button>("source/sell");
+                var card = Ui<SkillCard>("card");
+                card.SkillIcon = Ui<Image>("card/icon");
+                card.SkillLevel = card.LevelDesc = card.SkillDesc = Ui<Text>("card/level/text");
+                card.limitMask = ShopTests.At(root, "card/limit");
+                card.StarList = new List<Image>();
+                card.FavItemImageList = Enumerable.Range(0, 3).Select(i => Ui<Image>("card/item" + i)).ToList();
+                card.FavItemCountList = Enumerable.Range(0, 3).Select(i => Ui<Text>("card/count" + i)).ToList();
+                card.FavItemReadyList = Enumerable.Range(0, 3).Select(i => Ui<Image>("card/ready" + i)).ToList();
+                card.FavItemObjects = card.FavItemImageList.Select(i => i.gameObject).ToList();
+                card.Init(XmlConfigManager.Init._XmlConfig.SkillList.SkillDetails[0]);
+
+                // Skill 1 needs two of item 1: one is missing when the panel opens, then four land.
+                VB.Init.NewFavItemList[1] = 1;
+                card.FavItemClick(0);
+                VB.Init.NewFavItemList[1] = 5;
+                int gems = GameDataManager.GameData.PlayerDiamond;
+                FavSourcePanel.Instance.OnClick(1);
+                Assert.Equal(gems, GameDataManager.GameData.PlayerDiamond);
+                Assert.Equal(5, VB.Init.NewFavItemList[1]);
+
+                // Skill 2 needs two of item 2 and one of item 3: with item 3 missing, item 2 stays.
+                VB.Init.NewFavItemList[2] = 2;
+                VB.Init.NewFavItemList[3] = 0;
+                Assert.Throws<Exception>(() => SkillManager.Instance.FinishSkillItem(2));
+                Assert.Equal(2, VB.Init.NewFavItemList[2]);
+                Assert.Equal(0, VB.Init.SkillList[2]);
+                Assert.Empty(world.Errors);
             }
         }
     }
