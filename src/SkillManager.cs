@@ -11,7 +11,7 @@ public class SkillManager : MonoBehaviour
 
     private void Awake()
     {
-        if (!init)
+        if (!Instance)
         {
             Instance = this;
             DontDestroyOnLoad(gameObject);

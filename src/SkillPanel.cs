@@ -113,6 +113,8 @@ public class SkillPanel : MonoBehaviour
         // 7.
         if (newindex >= SkillItemList.Count - 3)
             newindex = SkillItemList.Count - 3;
+        if (newindex < 4)
+            newindex = 4;
         // newindex 6 gives -10 + 2·148 = 286. Index 4 or a clamped small list gives -10 at the
         // top.
         int offset = -10 + (newindex - 4) * 148;
