@@ -41,6 +41,7 @@ public class MousePanel : MonoBehaviour
     void OnDestroy()
     {
         BackKeyManager.Init.RescindDelegate("MousePanel");
+        VungleScript.Init.onAdFinishedEvent -= Vungle_onAdFinishedEvent;
     }
 
     public void OnClick(int index)

@@ -131,6 +131,15 @@ namespace Game.Tests
                 Player.Frame();
                 Assert.False(mouse);
                 Assert.Equal(1f, Time.timeScale);
+
+                // A panel gone with its scene hears no later ad's end.
+                int shown = GameDataManager.GameData.MouseShowCount;
+                mouse = Wire(new GameObject("MousePanel").AddComponent<MousePanel>());
+                Player.Frame();
+                UnityEngine.Object.Destroy(mouse.gameObject);
+                Player.Frame();
+                Raise("onAdFinishedEvent", true);
+                Assert.Equal(shown, GameDataManager.GameData.MouseShowCount);
                 Assert.Empty(world.Errors);
             }
         }
