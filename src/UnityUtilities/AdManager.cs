@@ -161,8 +161,8 @@ namespace UnityUtilities
         /// <param name="provider">The AdProvider.</param>
         public void RequestBanner(AdProviderName provider)
         {
-            // Only one banner request runs at a time. The flag is cleared only in banner_AdLoaded
-            // and banner_AdFailedToLoad.
+            // Only one banner request runs at a time. The flag is cleared in banner_AdLoaded and
+            // banner_AdFailedToLoad, or at once for a provider that loads no banner.
             if (_bannerLoading)
             {
                 Debugger.Debug("AdManager request banner duplicated.");
@@ -202,6 +202,7 @@ namespace UnityUtilities
                     _bannerLastRequestTime = Time.realtimeSinceStartup;
                     break;
                 default:
+                    _bannerLoading = false;
                     Debugger.Debug(
                         string.Format(
                             "AdManager doesn't support {0} banner or AdSettings error.",

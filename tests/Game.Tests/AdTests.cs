@@ -4,6 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityUtilities;
+using UnityUtilities.Models;
 using Xunit;
 using static Game.Tests.ShopTests;
 
@@ -166,6 +168,31 @@ namespace Game.Tests
                 Assert.True(refused >= 0);
                 Assert.Contains("AdManager request fullscreen.", log.GetRange(refused, log.Count - refused));
                 Assert.False(ADController.Init.IsFullVisible);
+                Assert.Empty(world.Errors);
+            }
+        }
+
+        [Fact]
+        public void ABannerRequestToAProviderThatLoadsNoBannerLeavesTheNextRequestFree()
+        {
+            using (var world = new World())
+            {
+                var ads = new GameObject("UnityUtilities").AddComponent<AdManager>();
+                typeof(AdManager).GetField("_adSettings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ads, new AdSettings
+                {
+                    Providers = new Dictionary<AdProviderName, AdProvider>
+                    {
+                        { AdProviderName.Admob, new AdProvider { Name = AdProviderName.Admob, BannerUnitId = "admob-banner" } },
+                        { AdProviderName.Unity, new AdProvider { Name = AdProviderName.Unity, BannerUnitId = "unity-banner" } },
+                    }
+                });
+                var log = new List<string>();
+                Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+                Application.logMessageReceived += onLog;
+                ads.RequestBanner(AdProviderName.Unity);
+                ads.RequestBanner(AdProviderName.Admob);
+                Application.logMessageReceived -= onLog;
+                Assert.Contains("GoogleMobileAds: banner admob-banner requested; no ad fills.", log);
                 Assert.Empty(world.Errors);
             }
         }
