@@ -42,9 +42,10 @@ public class VungleScript : MonoBehaviour {
 	public void PlayAd(Dictionary<string, object> options)
 	{
 		IsShow = true;
-		eventSystem = GameObject.Find ("EventSystem");
+		// Kept while it lives: Find does not see it once an ad has made it inactive.
+		if (eventSystem == null) eventSystem = GameObject.Find ("EventSystem");
 		// UI input is off while the ad covers the screen.
-		eventSystem.SetActive (false);
+		if (eventSystem != null) eventSystem.SetActive (false);
 		// The prior time scale is kept so Reset can restore it.
 		this.timeScale = Time.timeScale;
 		Time.timeScale = 0f;

@@ -142,6 +142,14 @@ namespace Game.Tests
                 Player.Frame();
                 Raise("onAdFinishedEvent", true);
                 Assert.Equal(shown, GameDataManager.GameData.MouseShowCount);
+
+                // A second start while an ad shows (a double tap) still plays, and the end gives the input back.
+                VungleScript.Init.PlayAd(new Dictionary<string, object>());
+                VungleScript.Init.PlayAd(new Dictionary<string, object>());
+                Assert.False(GameObject.Find("EventSystem"));
+                Player.Frame();
+                Assert.True(GameObject.Find("EventSystem"));
+                Assert.Equal(1f, Time.timeScale);
                 Assert.Empty(world.Errors);
             }
         }
