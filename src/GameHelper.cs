@@ -37,8 +37,8 @@ public class GameHelper
     /// </summary>
     public void JavaCall(string methodName, params object[] args)
     {
-        // Only the Windows editor skips the Java bridge.
-        if (Application.platform == RuntimePlatform.WindowsEditor) { return; }
+        // Only Android reaches the Java bridge.
+        if (Application.platform != RuntimePlatform.Android) { return; }
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
             using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))

@@ -1,3 +1,4 @@
+using UnityUtilities.Android;
 using Xunit;
 
 namespace Game.Tests
@@ -12,6 +13,15 @@ namespace Game.Tests
             Assert.NotEqual(text, packed);
             Assert.Equal(text, GZipHelper.Decompress(packed));
             Assert.Equal(text, GZipHelper.Decompress("\"" + packed + "\"", true));
+        }
+
+        [Fact]
+        public void OffAndroidTheJavaHelpersGiveDefaults()
+        {
+            Assert.Null(AndroidUTM.GetUTMField("getUtmSource", "getUtmCampaign"));
+            Assert.Null(AndroidCall.JavaCall<string>("getPackageName"));
+            AndroidCall.JavaCall("setContext");
+            GameHelper.Init.Vibrate();
         }
     }
 }

@@ -45,9 +45,9 @@ namespace UnityUtilities.Android
             string methodName,
             params object[] args)
         {
-            // Only the Windows editor returns default here. Every other platform goes on to the
-            // JNI calls below.
-            if (Application.platform == RuntimePlatform.WindowsEditor)
+            // Off Android there is no Java runtime, so default is returned here. Only Android goes
+            // on to the JNI calls below.
+            if (Application.platform != RuntimePlatform.Android)
             {
                 return default(ReturnType);
             }
@@ -80,7 +80,7 @@ namespace UnityUtilities.Android
             string methodName,
             params object[] args)
         {
-            if (Application.platform == RuntimePlatform.WindowsEditor)
+            if (Application.platform != RuntimePlatform.Android)
             {
                 return;
             }
@@ -136,7 +136,7 @@ namespace UnityUtilities.Android
             string methodName,
             params object[] args)
         {
-            if (Application.platform == RuntimePlatform.WindowsEditor)
+            if (Application.platform != RuntimePlatform.Android)
             {
                 return default(ReturnType);
             }
@@ -154,7 +154,7 @@ namespace UnityUtilities.Android
             string methodName,
             params object[] args)
         {
-            if (Application.platform == RuntimePlatform.WindowsEditor)
+            if (Application.platform != RuntimePlatform.Android)
             {
                 return;
             }
