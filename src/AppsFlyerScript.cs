@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,7 +90,7 @@ public class AppsFlyerScript : MonoBehaviour
             }
             var eventValues = new Dictionary<string, string>();
             eventValues.Add("af_currency", "USD");
-            eventValues.Add("af_revenue", purchasePrice.ToString());
+            eventValues.Add("af_revenue", purchasePrice.ToString(CultureInfo.InvariantCulture));
             eventValues.Add("af_quantity", count);
 
             foreach (var eVal in eventValues)

@@ -1,3 +1,5 @@
+using System.Globalization;
+using UnityEngine;
 using UnityUtilities.Android;
 using Xunit;
 
@@ -22,6 +24,25 @@ namespace Game.Tests
             Assert.Null(AndroidCall.JavaCall<string>("getPackageName"));
             AndroidCall.JavaCall("setContext");
             GameHelper.Init.Vibrate();
+        }
+
+        [Fact]
+        public void APurchaseIsTrackedWithAPointDecimalUnderACommaLocale()
+        {
+            using (new World())
+            {
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    new GameObject("AppsFlyer").AddComponent<AppsFlyerScript>().TrackIAP("20gem", "1", 0f);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
+                Assert.Equal("1.99", AppsFlyer.TrackedEvents[AppsFlyer.TrackedEvents.Count - 1].Value["af_revenue"]);
+            }
         }
     }
 }
