@@ -126,12 +126,13 @@ public class ADCMsgBoxScript : MonoBehaviour
         GameObject coin_obj = transform.Find("msgBox/im_coin").gameObject;
         GameObject text_count = transform.Find("msgBox/lb_count").gameObject;
         light_obj.SetActive(visable);
-        // Only the icon for the given currency is toggled; the other icon keeps whatever state it
-        // had.
+        // Only the icon for the given currency is toggled; the diamond icon is hidden beside a coin
+        // reward, and the coin icon keeps whatever state it had.
         switch (currency)
         {
             case AchieveRewardType.Coin:
                 coin_obj.SetActive(visable);
+                diamond_obj.SetActive(false);
                 break;
             case AchieveRewardType.Diamond:
                 diamond_obj.SetActive(visable);

@@ -67,6 +67,10 @@ public class ADFbNativeFull : MonoBehaviour {
         OnClick(0);
         return false;
     }
+    void OnDestroy()
+    {
+        BackKeyManager.Init.RescindDelegate(key);
+    }
     /// <summary>
     /// 事件
     /// </summary>

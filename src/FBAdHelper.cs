@@ -16,6 +16,12 @@ public class FBAdHelper : MonoBehaviour
 
     }
 
+    void OnDestroy() {
+        if (FullAd != null) {
+            FullAd.Dispose();
+        }
+    }
+
     /// <summary>
     /// 初始化全局广告
     /// </summary>
@@ -57,9 +63,12 @@ public class FBAdHelper : MonoBehaviour
     /// <returns>广告显示成功与否</returns>
     public bool ShowFullAd() {
         // Returns false without showing anything when no ad has loaded.
+        // Clearing load makes each loaded ad show once.
         if (load)
         {
+            load = false;
             FullAd.Show();
+            return true;
         }
         return load;
     }

@@ -268,8 +268,10 @@ public class GameHelper
     /// <returns></returns>
     public byte[] GetMD5(byte[] bytesToSave)
     {
-        MD5 md5 = MD5.Create();
-        // Returns a 16-byte digest.
-        return md5.ComputeHash(bytesToSave);
+        using (MD5 md5 = MD5.Create())
+        {
+            // Returns a 16-byte digest.
+            return md5.ComputeHash(bytesToSave);
+        }
     }
 }

@@ -20,6 +20,11 @@ public class UnityUtilitiesDemo : MonoBehaviour
 		Application.logMessageReceived += HandleException;
 	}
 
+	void OnDestroy()
+	{
+		Application.logMessageReceived -= HandleException;
+	}
+
 	void Start () 
 	{
 		// OnRateUsClick uses AnalyticsManager.Instance, so Initialize must run before any button
@@ -111,9 +116,9 @@ public class UnityUtilitiesDemo : MonoBehaviour
 
 	void HandleException(string condition, string stackTrace, LogType type)
 	{
-		// Only LogType.Error is forwarded. Exception and Assert are separate LogType values and
-		// are ignored here.
-		if(type == LogType.Error)
+		// Only LogType.Error and LogType.Exception are forwarded. Assert is a separate LogType
+		// value and is ignored here.
+		if(type == LogType.Error || type == LogType.Exception)
 		{
 			Debugger.Error("{0}: {1}\n{2}", type, condition, stackTrace);
 		}

@@ -106,13 +106,13 @@ namespace UnityUtilities
 			}
 
 			/// <summary>
-			/// Off Android this builds a mailto: URL by plain concatenation. On Android the three
-			/// values go to Java as separate arguments.
+			/// Off Android this builds a mailto: URL with the subject and body escaped. On Android
+			/// the three values go to Java as separate arguments.
 			/// </summary>
 			public static void ContactUs(string email, string subject, string body)
 			{
 				 if(Application.platform != RuntimePlatform.Android) {
-					Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
+					Application.OpenURL("mailto:" + email + "?subject=" + System.Uri.EscapeDataString(subject) + "&body=" + System.Uri.EscapeDataString(body));
 				 } else if(initContext()){
 					_androidPackageManager.Call("Feedback", email, subject, body);
 				 }

@@ -262,7 +262,7 @@ namespace Game.Tests
                 demo.OnAppInfoClick();
                 // Off Android the package info gives its placeholders and the links open as URLs.
                 Assert.Contains("Application.OpenURL: market://details?id=Unknown", urls);
-                Assert.Contains("Application.OpenURL: mailto:support@mail.example?subject=Test&body=Just for test.", urls);
+                Assert.Contains("Application.OpenURL: mailto:support@mail.example?subject=Test&body=Just%20for%20test.", urls);
                 Assert.Contains("Unknown 1.0.0.0", urls);
                 Application.logMessageReceived -= log;
                 Assert.Empty(world.Errors);
