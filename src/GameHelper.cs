@@ -37,8 +37,8 @@ public class GameHelper
     /// </summary>
     public void JavaCall(string methodName, params object[] args)
     {
-        // Only the Windows editor skips the Java bridge.
-        if (Application.platform == RuntimePlatform.WindowsEditor) { return; }
+        // Only Android reaches the Java bridge.
+        if (Application.platform != RuntimePlatform.Android) { return; }
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
             using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
@@ -268,8 +268,10 @@ public class GameHelper
     /// <returns></returns>
     public byte[] GetMD5(byte[] bytesToSave)
     {
-        MD5 md5 = MD5.Create();
-        // Returns a 16-byte digest.
-        return md5.ComputeHash(bytesToSave);
+        using (MD5 md5 = MD5.Create())
+        {
+            // Returns a 16-byte digest.
+            return md5.ComputeHash(bytesToSave);
+        }
     }
 }
