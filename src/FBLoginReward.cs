@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class FBLoginReward : MonoBehaviour
 {
     private Transform bg;
+    private bool isRewarded;
 
     private void Start()
     {
@@ -54,9 +55,11 @@ public class FBLoginReward : MonoBehaviour
         switch (index)
         {
             case 0:
+                if (isRewarded) break;
+                isRewarded = true;
                 GetReward();
-                // The reward is granted at once, but the object is destroyed only after the 0.5 s
-                // slide-out finishes.
+                // The reward is granted at once, and only once, but the object is destroyed only
+                // after the 0.5 s slide-out finishes.
                 bg.DOLocalMoveY(550f, 0.5f).SetEase(Ease.InOutBack).SetUpdate(true).OnComplete(() => Destroy(gameObject));
                 break;
 

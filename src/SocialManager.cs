@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Security.Authentication;
 using System.Text;
 using UnityEngine;
@@ -412,6 +413,8 @@ public class SocialManager : MonoBehaviour
         else
         {
             Log("#### get " + id + " friends score failed by " + request.error);
+            if (FriendsProfile.ContainsKey(id)) { FriendsProfile[id].InitCpld = true; }
+            if (FriendsProfile.Values.All(item => item.InitCpld)) { FScoreLoaded(1, null); }
         }
         request.Dispose();
     }

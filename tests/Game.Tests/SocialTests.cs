@@ -47,8 +47,13 @@ namespace Game.Tests
             var friend = new GameObject("FriendItem");
             Row(friend);
             friend.SetActive(false);
-            var reward = new GameObject("FbLoginReward");
-            reward.SetActive(false);
+            var prefabs = new GameObject("prefabs");
+            prefabs.SetActive(false);
+            var reward = FirstScene.Child(prefabs, "FbLoginReward");
+            var bg = FirstScene.Child(reward, "bg");
+            FirstScene.Child(bg, "coin").AddComponent<Text>();
+            FirstScene.Child(bg, "gem").AddComponent<Text>();
+            reward.AddComponent<FBLoginReward>();
             var scene = root.AddComponent<FacebookScene>();
             scene.FirendItem = friend.transform;
             scene.FbLoginReward = reward.transform;
@@ -93,7 +98,12 @@ namespace Game.Tests
                 Assert.Equal("Ann", Part<Text>(scene, "item_me/name").text);
                 Assert.True(player.IsLogon); // GameDataBound reached the screen, which queues the login gift
                 Player.Run(1.5f);
-                Assert.NotNull(scene.transform.Find("FbLoginReward(Clone)"));
+                var gift = scene.transform.Find("FbLoginReward(Clone)").GetComponent<FBLoginReward>();
+                int gems = GameDataManager.GameData.PlayerDiamond;
+                gift.OnClick(0);
+                Player.Frame(0.2f);
+                gift.OnClick(0); // pressed again during the slide-out: granted once
+                Assert.Equal(gems + XmlConfigManager.Init._XmlConfig.Common.FBLoginRewardGem, GameDataManager.GameData.PlayerDiamond);
 
                 // Bob 500, the player 300, Cy 0: medals by rank, friends' rows top down.
                 Assert.Equal(new[] { "Bob", "Cy" }, rows().OrderByDescending(r => ((RectTransform)r).anchoredPosition.y).Select(r => r.Find("name").GetComponent<Text>().text));
@@ -105,6 +115,7 @@ namespace Game.Tests
                 Assert.StartsWith("300@", servers.RankStore["1001"]);
                 player.DailyCoins = 100;
                 foreach (var profile in social.FriendsProfile.Values) profile.InitCpld = false;
+                servers.Route("blobstore.example", "/gardendozer/rank/1003", r => Response.Text("down", 500)); // Cy's download fails: the rest still rank
                 social.DownloadFriendsScore();
                 Assert.True(Player.RunUntil(() => rows().Count == 4, 10f));
                 Assert.Equal("300", Part<Text>(scene, "item_me/achieve").text);
