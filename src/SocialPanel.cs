@@ -6,12 +6,17 @@ public class SocialPanel : MonoBehaviour
 {
     public string Name { set; get; }
 
-    private void Start()
+    private void OnEnable()
     {
         var t = transform.Find("panel/bg/content").GetComponent<Text>();
         t.text = LanguageService.Instance.GetFromFile("UI", "FB.Rename", string.Empty, Name);
-        // Registered under a fixed key, which OnClick(0) rescinds.
+        // Registered under a fixed key each time the panel is shown, which OnClick(0) and OnDisable rescind.
         BackKeyManager.Init.ReceiveDelegateArgsFunc("SocialPanel", BackKeyPressed);
+    }
+
+    private void OnDisable()
+    {
+        BackKeyManager.Init.RescindDelegate("SocialPanel");
     }
 
     private bool BackKeyPressed(string key)

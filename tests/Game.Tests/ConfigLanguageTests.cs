@@ -46,7 +46,9 @@ namespace Game.Tests
                 new GameObject("BackKeyManager").AddComponent<BackKeyManager>();
                 var panel = new GameObject("SocialPanel");
                 var content = FirstScene.Child(FirstScene.Child(FirstScene.Child(panel, "panel"), "bg"), "content").AddComponent<Text>();
+                panel.SetActive(false);
                 panel.AddComponent<SocialPanel>().Name = "Ann";
+                panel.SetActive(true); // shown once its name is set, as SocialManager does
                 Player.Frame();
                 Assert.Equal("Hello, Ann!", content.text);
 

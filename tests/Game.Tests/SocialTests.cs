@@ -146,7 +146,18 @@ namespace Game.Tests
                 Assert.True(Player.RunUntil(() => bound != null, 10f));
                 Player.Frame();
                 Assert.False(bound.Value || social.Synchronized || GameDataManager.GameData.PlayerData.SocialBound);
-                Assert.Contains("Ann", social.transform.Find("Canvas/panel/bg/content").GetComponent<Text>().text);
+                var content = social.transform.Find("Canvas/panel/bg/content").GetComponent<Text>();
+                Assert.Contains("Ann", content.text);
+
+                // Closed, then shown again by a second try: its text and back key are set again.
+                social.transform.Find("Canvas").GetComponent<SocialPanel>().OnClick(0);
+                content.text = string.Empty;
+                social.LoginOut(Provider.Facebook);
+                bound = null;
+                social.Login(Provider.Facebook);
+                Assert.True(Player.RunUntil(() => bound == false, 10f));
+                Assert.Contains("Ann", content.text);
+                Assert.NotNull(BackKeyManager.Init.GetDelegateFromKey("SocialPanel"));
                 Assert.Empty(world.Errors);
             });
         }
