@@ -394,6 +394,9 @@ public class FestivalConfigManager : MonoBehaviour {
                     www.assetBundle.Unload(false);
                     IsGetAsset = true;
                     ChangeState(FestivalState.Completed);
+                } else {
+                    Festival = null;
+                    ChangeState(FestivalState.Completed);
                 }
             } catch {
                 Festival = null;

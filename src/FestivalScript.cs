@@ -505,7 +505,7 @@ public class FestivalScript : MonoBehaviour {
             case 3://hidereport
                 if (bg.gameObject.activeSelf)
                 {
-                    report.transform.DOScaleY(0, 0.4f).SetEase(Ease.OutCirc);
+                    report.transform.DOScaleY(0, 0.4f).SetEase(Ease.OutCirc).SetUpdate(true);
                     // This waits 0.5 s, just past the 0.4 s fold, before deactivating the report.
                     StartCoroutine(DelayHideReport(0.5f));
                 }
