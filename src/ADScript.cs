@@ -65,7 +65,7 @@ public class ADScript : MonoBehaviour {
 		VungleScript.Init.adPlayableEvent += Vungle_adPlayableEvent;
 	}
 
-	private void Vungle_adPlayableEvent(object sender, ADEventArgs obj)
+	private void Vungle_adPlayableEvent(object sender, ADEventArgs e)
 	{
 		if (GameDataManager.GameData.ADCPlayCount >= UpperLimit)
 		{
@@ -75,7 +75,7 @@ public class ADScript : MonoBehaviour {
 		}
 		else
 		{
-			VungleEnable = obj.Result;
+			VungleEnable = e.Result;
 
 			if (VungleEnable)
 			{
@@ -90,19 +90,19 @@ public class ADScript : MonoBehaviour {
 		}
 	}
 
-	private void Vungle_onAdFinishedEvent(object sender, ADEventArgs obj)
+	private void Vungle_onAdFinishedEvent(object sender, ADEventArgs e)
 	{
 		// Only ads started by PlayAD here are handled. The flag is cleared on every finish so a
 		// later ad from elsewhere is ignored.
 		if (isclickMe)
 		{
-			if (obj.Result && PopupMsgBox)
+			if (e.Result && PopupMsgBox)
 			{
 				ADFinished();
 			}
 			if (FinishCallback != null)
 			{
-				FinishCallback(obj.Result);
+				FinishCallback(e.Result);
 			}
 		}
 		isclickMe = false;
@@ -120,7 +120,7 @@ public class ADScript : MonoBehaviour {
 		if (Go_MsgBox_Clone == null)
 		{
 			GameObject cvs_Main = GameObject.Find("cvs_Main/cvs_UI");
-			Go_MsgBox_Clone = GameObject.Instantiate(Go_MsgBox) as GameObject;
+			Go_MsgBox_Clone = GameObject.Instantiate(Go_MsgBox);
 			Go_MsgBox_Clone.transform.SetParent(cvs_Main.transform, false);
 			Go_MsgBox_Clone.SetActive(true);
 
@@ -270,7 +270,7 @@ public class ADScript : MonoBehaviour {
 		else
 		{
 			GameObject.Destroy(Go_MsgBox_Clone);
-			Go_MsgBox_Clone = GameObject.Instantiate(Go_MsgBox) as GameObject;
+			Go_MsgBox_Clone = GameObject.Instantiate(Go_MsgBox);
 			cvs_Main = GameObject.Find("cvs_Main/cvs_UI");
 			Go_MsgBox_Clone.transform.SetParent(cvs_Main.transform, false);
 			Go_MsgBox_Clone.SetActive(true);
@@ -315,7 +315,7 @@ public class ADScript : MonoBehaviour {
 		if (Go_MsgBox_Clone == null)
 		{
 			//開啟訊息視窗
-			Go_MsgBox_Clone = GameObject.Instantiate(Go_MsgBox) as GameObject;
+			Go_MsgBox_Clone = GameObject.Instantiate(Go_MsgBox);
 			GameObject cvs_Main = GameObject.Find("cvs_Main/cvs_UI");
 			Go_MsgBox_Clone.transform.SetParent(cvs_Main.transform, false);
 			Go_MsgBox_Clone.SetActive(true);
