@@ -125,11 +125,11 @@ public class ReportScript : MonoBehaviour
 	{
 
 		if (CryptoPrefs.HasKey (fileName)) {
-			string jsonText = CryptoPrefs.GetString (fileName, string.Empty);
+			string xmlText = CryptoPrefs.GetString (fileName, string.Empty);
 			
-			jsonText = "<" + jsonText;
+			xmlText = "<" + xmlText;
 			
-			ReportDataList newPostData = serializer.DeserializeObjectToString (jsonText);
+			ReportDataList newPostData = serializer.DeserializeObjectToString (xmlText);
 			
 			if (newPostData.MyKey == PostData.MyKey) {
 				PostData = newPostData;
@@ -198,7 +198,7 @@ public class ReportScript : MonoBehaviour
 		StartCoroutine(WWWUpload("http://tracking.example/v1/" + table, form, key, guid, Affirm));
 	}
 
-	private IEnumerator WWWUpload(string ntpServer, byte[] form, string key, string guid, Action<bool, string> callback)
+	private IEnumerator WWWUpload(string url, byte[] form, string key, string guid, Action<bool, string> callback)
 	{
 		Dictionary<string, string> headers = new  Dictionary<string, string> ();
 		if (!string.IsNullOrEmpty (key)) {
@@ -206,7 +206,7 @@ public class ReportScript : MonoBehaviour
 		}
 		headers.Add ("Content-Length", form.Length.ToString ());
 		headers.Add ("x-version", "release");			
-		using (var www = new WWW (ntpServer, form, headers)) {
+		using (var www = new WWW (url, form, headers)) {
 			yield return www;
 			if (string.IsNullOrEmpty (www.error) && callback != null && !string.IsNullOrEmpty(www.text) && www.text == "SUCCESS") {
 				callback (true, guid);				
