@@ -351,8 +351,7 @@ public class ReportScript : MonoBehaviour
 		{
 			AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
-			string packageName = currentActivity.Call<string>("getPackageName");
-			return packageName;
+			return currentActivity.Call<string>("getPackageName");
 		}
 		else
 		{

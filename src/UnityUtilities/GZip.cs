@@ -49,8 +49,7 @@ namespace UnityUtilities
 
 					// Read after the BZip2 stream is disposed, because disposing writes the final
 					// block. MemoryStream.ToArray still works once the stream is closed.
-					byte[] result = writer.ToArray();
-					return result;
+					return writer.ToArray();
 		        }
 		    }
 		}

@@ -68,8 +68,7 @@ namespace UnityUtilities.Android
 
                     // Unity builds the Java method signature from the runtime types of args, so
                     // they must match the Java parameter types.
-                    var ret = instance.Call<ReturnType>(methodName, args);
-                    return ret;
+                    return instance.Call<ReturnType>(methodName, args);
                 }
             }
         }
@@ -144,8 +143,7 @@ namespace UnityUtilities.Android
             // Calls a static Java method directly, so no instance field is looked up.
             using (var androidClass = new AndroidJavaClass(className))
             {
-                var ret = androidClass.CallStatic<ReturnType>(methodName, args);
-                return ret;
+                return androidClass.CallStatic<ReturnType>(methodName, args);
             }
         }
 
