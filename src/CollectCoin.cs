@@ -41,10 +41,10 @@ public class CollectCoin : MonoBehaviour {
 		int value = 0;
 		int isDia = 0;
 		string itemName = other.name.Replace ("(Clone)", string.Empty);
-		Vector3 Vec3 = mainCamera.GetComponent<Camera>().WorldToScreenPoint(other.transform.position);
+		Vector3 screenPos = mainCamera.GetComponent<Camera>().WorldToScreenPoint(other.transform.position);
 		if (itemName == FestivalConfigManager.Init.FestName) {
 			GameDataManager.GameData.Festival.ItemCount++;
-			playScene.ProductFestivalEffect(Vec3);
+			playScene.ProductFestivalEffect(screenPos);
 		}
 		else {
 			ItemProperty item = SpecialManager.GetInstance().GetItemProperty(itemName);
@@ -94,16 +94,16 @@ public class CollectCoin : MonoBehaviour {
 			if (item.Group == ItemGroup.Coin) {
 				if (item.Cate == CoinCategory.Diamond)
 				{
-					StartCoroutine(playScene.ProductCoinCollectEffect(isDia, Vec3, item));
+					StartCoroutine(playScene.ProductCoinCollectEffect(isDia, screenPos, item));
 				}
 				else if (item.Cate == CoinCategory.Exp)
 				{
-					StartCoroutine(playScene.ProductCoinCollectEffect(exp, Vec3, item));
+					StartCoroutine(playScene.ProductCoinCollectEffect(exp, screenPos, item));
 				}
 				else if (value > 0)
 				{
 					VB.Init.AchieveAddFactor(10, value);
-					StartCoroutine(playScene.ProductCoinCollectEffect(value, Vec3, item));
+					StartCoroutine(playScene.ProductCoinCollectEffect(value, screenPos, item));
 				}
 				AudioManager.Init.PlayOneShot(this.coin_get);
 			}
@@ -115,7 +115,7 @@ public class CollectCoin : MonoBehaviour {
 				playScene.SkillShowNew(false);
 					
 				// 产生动画特效
-				StartCoroutine(playScene.ProductFavoCollectEffect(item, Vec3, HasNew));
+				StartCoroutine(playScene.ProductFavoCollectEffect(item, screenPos, HasNew));
 				GameDataManager.Init.UploadDataImmediately(false);
 				if (GameDataManager.GameData.FavoReissueName.Contains(itemName))
 				{
@@ -139,7 +139,7 @@ public class CollectCoin : MonoBehaviour {
 				VB.Init.IsQuestCompleted(TaskType.CollectWord, 1);
 				AudioManager.Init.PlayOneShot(this.collection_get);
 				VB.Init.GainLetter(item.Name, LetterReward);
-				playScene.CollectSpecial(item, Vec3);
+				playScene.CollectSpecial(item, screenPos);
 				GameDataManager.Init.UploadDataImmediately(false);
 			}
 			else if (item.Effect != SpecialEffect.NULL) {
@@ -169,7 +169,7 @@ public class CollectCoin : MonoBehaviour {
 				default:
 					break;
 				}
-				playScene.CollectSpecial(item, Vec3);
+				playScene.CollectSpecial(item, screenPos);
 			}
 			// 检测升级
 			playScene.ProductLevelUpEffect();
@@ -177,7 +177,7 @@ public class CollectCoin : MonoBehaviour {
 
 		// 这里是监控连击
 		this.achieve6Count++;
-		if (Time.time - lastFavoTime > 5f) {
+		if (Time.time - lastComboRewardTime > 5f) {
 			this.lastCollectTime.Add (Time.time);
 		}
 		while (this.lastCollectTime.Count > XmlConfigManager.Init._XmlConfig.Common.Combo_Count) {
@@ -185,11 +185,11 @@ public class CollectCoin : MonoBehaviour {
 		}
 		if (this.lastCollectTime.Count == XmlConfigManager.Init._XmlConfig.Common.Combo_Count  &&
 		    this.lastCollectTime [XmlConfigManager.Init._XmlConfig.Common.Combo_Count - 1] - this.lastCollectTime [0] < XmlConfigManager.Init._XmlConfig.Common.Combo_Time / 1000f) {
-			string Name = this.RewardList [Random.Range (0, this.RewardList.Count)];
-			ItemProperty items = SpecialManager.GetInstance ().GetItemProperty (Name);
-			InitCoin.Instance.AddCoins (items);
+			string rewardName = this.RewardList [Random.Range (0, this.RewardList.Count)];
+			ItemProperty rewardItem = SpecialManager.GetInstance ().GetItemProperty (rewardName);
+			InitCoin.Instance.AddCoins (rewardItem);
 			this.lastCollectTime.Clear ();
-			this.lastFavoTime = Time.time;
+			this.lastComboRewardTime = Time.time;
 		}
 
 		switch (VB.Init.CurrentMachine) {
@@ -245,5 +245,5 @@ public class CollectCoin : MonoBehaviour {
 
 	int achieve6Count;
 	float achieve6Time;
-	float lastFavoTime;
+	float lastComboRewardTime;
 }
