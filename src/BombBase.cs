@@ -41,9 +41,9 @@ public class BombBase : MonoBehaviour
         {
             _bombBg = Transform.Instantiate<Transform>(bombBg);
             _bombBg.transform.SetParent(cvs_Main.transform);
-            RectTransform transform = _bombBg.GetComponent<RectTransform>();
-            transform.offsetMin = new Vector2(0f, 0f);
-            transform.offsetMax = new Vector2(0f, 0f);
+            RectTransform bgRect = _bombBg.GetComponent<RectTransform>();
+            bgRect.offsetMin = new Vector2(0f, 0f);
+            bgRect.offsetMax = new Vector2(0f, 0f);
             _bombBg.transform.localScale = Vector3.one;
             VB.Init.BombBg = _bombBg.gameObject;
             _bombBg.SetAsFirstSibling();
@@ -129,10 +129,10 @@ public class BombBase : MonoBehaviour
         script.detail = 1;
         script.size = XmlConfigManager.Init._XmlConfig.Common.BombSize;
 
-        Transform x = Transform.Instantiate<Transform>(bombEffect);
-        x.SetParent(go_CoinEffect);
-        x.localScale = Vector3.one;
-        x.position = pos;
+        Transform effect = Transform.Instantiate<Transform>(bombEffect);
+        effect.SetParent(go_CoinEffect);
+        effect.localScale = Vector3.one;
+        effect.position = pos;
 
     }
     private void OnDestroy()

@@ -12,9 +12,9 @@ public class BrokenScript : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        RectTransform transform = GetComponent<RectTransform>();
-        transform.offsetMin = new Vector2(0f, 0f);
-        transform.offsetMax = new Vector2(0f, 0f);
+        RectTransform rect = GetComponent<RectTransform>();
+        rect.offsetMin = new Vector2(0f, 0f);
+        rect.offsetMax = new Vector2(0f, 0f);
         this.transform.localScale = Vector3.one;
         for (int i=0; i < starList.Count; i++)
         {
@@ -73,7 +73,7 @@ public class BrokenScript : MonoBehaviour
                 });
 
             starList[i].transform.DORotate(new Vector3(0, 0, 
-                ((int)(Random.Range(0, 355) * Random.Range(-2, 2)))), .8f,RotateMode.FastBeyond360)
+                Random.Range(0, 355) * Random.Range(-2, 2)), .8f,RotateMode.FastBeyond360)
                 .SetUpdate(true);
         }
     }

@@ -109,20 +109,20 @@ public class Bonus : MonoBehaviour
         // The key "Bonus" must match the one rescinded in OnDestroy.
         BackKeyManager.Init.ReceiveDelegateArgsFunc("Bonus", BackKeyPressed, true);
 
-        Transform transform = base.transform.Find("bg");
-        transform.localPosition = new Vector3(0, 800, 0);
+        Transform bg = base.transform.Find("bg");
+        bg.localPosition = new Vector3(0, 800, 0);
         // SetUpdate(true) runs the slide on unscaled time, so it still plays while Time.timeScale
         // is 0.
-        transform.DOLocalMoveY(0, 0.5f).SetUpdate(true).SetEase(Ease.OutBack);
+        bg.DOLocalMoveY(0, 0.5f).SetUpdate(true).SetEase(Ease.OutBack);
 
     }
 
     bool BackKeyPressed(string key)
     {
-        Transform transform = base.transform.Find("bg");
+        Transform bg = base.transform.Find("bg");
         // Slides the panel out the same 800 units it entered from and destroys it only when the
         // tween completes.
-        transform.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
+        bg.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
         return false;
     }
 
@@ -173,8 +173,8 @@ public class Bonus : MonoBehaviour
                 }
 
 
-                Transform transform = base.transform.Find("bg");
-                transform.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
+                Transform bg = base.transform.Find("bg");
+                bg.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
                 break;
         }
     }
