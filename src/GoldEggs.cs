@@ -171,7 +171,7 @@ public class GoldEggs : MonoBehaviour
         ItemProperty item= SpecialManager.GetInstance().RandomSkillFavo();
         Sprite itemSprite;
         Sprite itemSprite2 = Resources.Load<Sprite>(string.Format("Textures/FavScene/{0}", item.Name));
-        Sprite itemSprite3 = Resources.Load<Sprite>("Textures/PlayScene/im_coin");
+        Sprite coinSprite = Resources.Load<Sprite>("Textures/PlayScene/im_coin");
         // sprites[0] is coins or a second random item with even odds. sprites[1] is always an item
         // and sprites[2] always coins.
         if (UnityEngine.Random.Range(0, 2) == 1)
@@ -181,10 +181,10 @@ public class GoldEggs : MonoBehaviour
         }
         else
         {
-            itemSprite = itemSprite3;
+            itemSprite = coinSprite;
         }
 
-        sprites = new Sprite[] { itemSprite, itemSprite2, itemSprite3 };
+        sprites = new Sprite[] { itemSprite, itemSprite2, coinSprite };
 
         // rdmSequence[i] is the on-screen slot showing sprite i, so the three values need to be
         // distinct slots 0..2.
@@ -196,7 +196,7 @@ public class GoldEggs : MonoBehaviour
             im_items[rdmSequence[i]].SetNativeSize();
             // Coins are recognised by sprite name, so sprites[0] counts as coins when it is the
             // coin sprite.
-            if (sprites[i].name == itemSprite3.name)
+            if (sprites[i].name == coinSprite.name)
             {
                 // Integer Range excludes the upper bound: 10 to 29 coins.
                 CoinCount[i] = UnityEngine.Random.Range(10, 30);
@@ -385,8 +385,8 @@ public class GoldEggs : MonoBehaviour
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.9f));
         AudioManager.Init.PlayOneShot(Resources.Load<AudioClip>("Audios/egg_hammer"));
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.6f));
-        Animator an = go_items[index].GetComponent<Animator>();
-        an.SetTrigger("IsShow");
+        Animator animator = go_items[index].GetComponent<Animator>();
+        animator.SetTrigger("IsShow");
         AudioManager.Init.PlayOneShot(Resources.Load<AudioClip>("Audios/create_bonus"));
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(1f));
 
@@ -515,18 +515,18 @@ public class GoldEggs : MonoBehaviour
                     }
                     else
                     {
-                        GameObject m = Instantiate(messagePanel);
-                        MessagePanel mp = m.GetComponent<MessagePanel>();
+                        GameObject panel = Instantiate(messagePanel);
+                        MessagePanel mp = panel.GetComponent<MessagePanel>();
                         mp.transform.SetParent(cvs_GoldEggs.transform);
-                        string mss = LanguageService.Instance.GetFromFile("Common", "NOGEM_CONTENT");
-                        string mss1 = LanguageService.Instance.GetFromFile("Common", "GO");
-                        Action ac = () =>
+                        string content = LanguageService.Instance.GetFromFile("Common", "NOGEM_CONTENT");
+                        string buttonText = LanguageService.Instance.GetFromFile("Common", "GO");
+                        Action openShop = () =>
                         {
                             VB.Init.MallType = MallType.Gems;
                             // Loaded additively, so this screen stays underneath the shop.
                             SceneManager.LoadScene("ShopScene", LoadSceneMode.Additive);
                         };
-                        mp.Init(mss, mss1, ac);
+                        mp.Init(content, buttonText, openShop);
                     }
                 }
                 break;
