@@ -44,16 +44,16 @@ public class ChipErupt : MonoBehaviour
         }
         for (int i = 0; i < chips.Count; i++)
         {
-            parabolic obj = chips[i];
+            parabolic chip = chips[i];
             // Speed is applied per frame in world space, and y speed drops each frame, giving a
             // parabola.
-            obj.gameobject.transform.position = obj.gameobject.transform.position + new Vector3(obj.speed.x, obj.speed.y, 0);
-            obj.speed.y = obj.speed.y - 0.5f * screenScale;
+            chip.gameobject.transform.position = chip.gameobject.transform.position + new Vector3(chip.speed.x, chip.speed.y, 0);
+            chip.speed.y = chip.speed.y - 0.5f * screenScale;
             // Chips are removed below y -500. The i-- keeps the element shifted into slot i from
             // being skipped.
-            if (obj.gameobject.transform.position.y < -500 * 1)
+            if (chip.gameobject.transform.position.y < -500)
             {
-                GameObject.Destroy(obj.gameobject);
+                GameObject.Destroy(chip.gameobject);
                 chips.RemoveAt(i);
                 i--;
             }
@@ -111,7 +111,7 @@ public class ChipErupt : MonoBehaviour
 }
 
 /// <summary>
-/// A class, not a struct, so changing obj.speed in the loop updates the entry kept in the list.
+/// A class, not a struct, so changing chip.speed in the loop updates the entry kept in the list.
 /// </summary>
 public class parabolic
 {

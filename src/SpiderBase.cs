@@ -240,10 +240,10 @@ public class SpiderBase : MonoBehaviour
                 if (GameDataManager.GameData.GuideIndex >= 4 && GameDataManager.GameData.GuideIndex < 6)
                 {
                     GameDataManager.GameData.GuideIndex += 1;
-                    var b = go_cvs.transform.Find("btn_Touch");
-                    if (!b.gameObject.activeSelf)
+                    var touchButton = go_cvs.transform.Find("btn_Touch");
+                    if (!touchButton.gameObject.activeSelf)
                     {
-                        b.gameObject.SetActive(true);
+                        touchButton.gameObject.SetActive(true);
                     }
                 }
 
