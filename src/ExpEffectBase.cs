@@ -11,22 +11,22 @@ public class ExpEffectBase : MonoBehaviour
     GameObject mainCamera;
     Transform trans_p;
     RectTransform rect;
-    Vector3 screenPos;
+    Vector3 worldPos;
 
     void Start()
     {
         mainCamera = GameObject.Find("Particle Camera");
         rect = GetComponent<RectTransform>();
-        screenPos = mainCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, mainCamera.GetComponent<Camera>().nearClipPlane));
+        worldPos = mainCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, mainCamera.GetComponent<Camera>().nearClipPlane));
         trans_p = Instantiate(trans_Particle);
-        trans_p.position = screenPos;
+        trans_p.position = worldPos;
     }
 
     void Update()
     {
         // Recomputed every frame so the particle follows the element as it moves.
-        screenPos = mainCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, mainCamera.GetComponent<Camera>().nearClipPlane));
-        trans_p.position = screenPos;
+        worldPos = mainCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, mainCamera.GetComponent<Camera>().nearClipPlane));
+        trans_p.position = worldPos;
     }
 
     void OnDestroy()

@@ -35,7 +35,7 @@ public class GoalEffectBase : MonoBehaviour
     private PlayScene playScene;
     private Transform trans_p;
     private RectTransform rect;
-    private Vector3 screenPos;
+    private Vector3 worldPos;
 
     //时间
     [HideInInspector]
@@ -52,12 +52,12 @@ public class GoalEffectBase : MonoBehaviour
         PathTime = PathTime < 0.1f ? 1.5f : PathTime;
 
         Vector3[] path = null;
-        Vector3 temppos2;
+        Vector3 targetPos;
         // Items at or left of centre first dip right and down, then swing back to x = -80. For
         // example, from x = -200 the path runs to x = -120, then to x = -80.
-        bool y = transform.localPosition.x <= 0f;
-        Vector3 temppos1 = y ? new Vector3(80f, -60f) : new Vector3(-80f, -60f);
-        float x = y ? -80 : 80;
+        bool isLeft = transform.localPosition.x <= 0f;
+        Vector3 dipOffset = isLeft ? new Vector3(80f, -60f) : new Vector3(-80f, -60f);
+        float swingX = isLeft ? -80 : 80;
 
         Text lb_count = transform.Find("lb_count").GetComponent<Text>();
         lb_count.text = Count.ToString();
@@ -73,22 +73,22 @@ public class GoalEffectBase : MonoBehaviour
             case LevelRewardType.Coin:
                 im_goal.sprite = sp_coins;
                 im_goal.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
-                temppos2 = GameObject.Find("go_Coin").transform.localPosition;
+                targetPos = GameObject.Find("go_Coin").transform.localPosition;
                 // The third point's y is halfway to the counter. For example, starting at y = 100
                 // with the counter at y = 500 gives y = 300.
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 + new Vector3(50f, 50f), temppos2 };
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos + new Vector3(50f, 50f), targetPos };
                 break;
             case LevelRewardType.Diamond:
                 im_goal.sprite = sp_gems;
                 im_goal.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
-                temppos2 = GameObject.Find("go_Diamond").transform.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 - new Vector3(50f, 0f) };
+                targetPos = GameObject.Find("go_Diamond").transform.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos - new Vector3(50f, 0f) };
                 break;
             case LevelRewardType.Xp:
                 im_goal.sprite = sp_xp;
                 im_goal.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
-                temppos2 = GameObject.Find("go_Level").transform.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 };
+                targetPos = GameObject.Find("go_Level").transform.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos };
                 break;
             case LevelRewardType.Wall:
                 im_goal.sprite = sp_wall;
@@ -96,60 +96,60 @@ public class GoalEffectBase : MonoBehaviour
                 wallTrans = GameObject.Find("go_Wall").transform;
                 // Adding the parent's local position assumes that parent is unrotated and unscaled
                 // and shares this effect's space.
-                temppos2 = wallTrans.localPosition + wallTrans.parent.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 };
+                targetPos = wallTrans.localPosition + wallTrans.parent.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos };
                 break;
             case LevelRewardType.Push:
                 im_goal.sprite = sp_push;
                 im_goal.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
                 pushTrans = GameObject.Find("go_Push").transform;
-                temppos2 = pushTrans.localPosition + pushTrans.parent.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 };
+                targetPos = pushTrans.localPosition + pushTrans.parent.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos };
                 break;
             case LevelRewardType.Spider:
                 im_goal.sprite = sp_spider;
                 im_goal.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
                 spiderTrans = GameObject.Find("go_Spider").transform;
-                temppos2 = spiderTrans.localPosition + spiderTrans.parent.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 };
+                targetPos = spiderTrans.localPosition + spiderTrans.parent.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos };
                 break;
             case LevelRewardType.SlotLarger:
                 im_goal.sprite = sp_slot;
                 im_goal.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
                 slotlargerTrans = GameObject.Find("go_Slot").transform;
-                temppos2 = slotlargerTrans.localPosition + slotlargerTrans.parent.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 };
+                targetPos = slotlargerTrans.localPosition + slotlargerTrans.parent.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos };
                 break;
             case LevelRewardType.XpDouble:
                 im_goal.sprite = sp_xp2;
                 im_goal.transform.localScale = new Vector3(1f, 1f, 1f);
-                temppos2 = GameObject.Find("go_Level").transform.localPosition;
-                path = new[] { transform.localPosition, transform.localPosition + temppos1, new Vector3(x, transform.localPosition.y + (temppos2.y - transform.localPosition.y) / 2, 0f), temppos2 - new Vector3(65f, -30f) };
+                targetPos = GameObject.Find("go_Level").transform.localPosition;
+                path = new[] { transform.localPosition, transform.localPosition + dipOffset, new Vector3(swingX, transform.localPosition.y + (targetPos.y - transform.localPosition.y) / 2, 0f), targetPos - new Vector3(65f, -30f) };
                 lb_count.text += "min";
                 break;
             case LevelRewardType.Gift:
                 im_goal.sprite = sp_gift;
                 im_goal.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
                 giftTrans = GameObject.Find("go_GiftBox").transform;
-                temppos2 = giftTrans.localPosition + giftTrans.parent.localPosition + new Vector3(0f, 5f, 0f);
+                targetPos = giftTrans.localPosition + giftTrans.parent.localPosition + new Vector3(0f, 5f, 0f);
                 // When the box is less than 100 to the right (or is to the left), the path bows
                 // 100 left of the start and comes in 80 left of the box. Otherwise it rises first,
                 // then moves across. For example, from x = 0 to a box at x = 300, the middle x
                 // values are 0 and 180.
-                float chazhi = temppos2.x - transform.localPosition.x;
-                float temppos3 = 0f, temppos4 = 0f;
-                if (chazhi < 100)
+                float distanceX = targetPos.x - transform.localPosition.x;
+                float bendX1 = 0f, bendX2 = 0f;
+                if (distanceX < 100)
                 {
-                    temppos3 = transform.localPosition.x - 100;
-                    temppos4 = temppos2.x - 80;
+                    bendX1 = transform.localPosition.x - 100;
+                    bendX2 = targetPos.x - 80;
                 }
                 else
                 {
-                    temppos3 = transform.localPosition.x;
-                    temppos4 = transform.localPosition.x + chazhi * 0.6f;
+                    bendX1 = transform.localPosition.x;
+                    bendX2 = transform.localPosition.x + distanceX * 0.6f;
                 }
                 // The bend points sit at 40% and 80% of the vertical distance.
-                path = new[] { transform.localPosition, new Vector3(temppos3, transform.localPosition.y + (temppos2.y - transform.localPosition.y) * 0.4f, 0f), new Vector3(temppos4, transform.localPosition.y + (temppos2.y - transform.localPosition.y) * 0.8f, 0f), temppos2 };
+                path = new[] { transform.localPosition, new Vector3(bendX1, transform.localPosition.y + (targetPos.y - transform.localPosition.y) * 0.4f, 0f), new Vector3(bendX2, transform.localPosition.y + (targetPos.y - transform.localPosition.y) * 0.8f, 0f), targetPos };
                 lb_count.gameObject.SetActive(false);
                 break;
             // For other types the path stays null and the three Find targets stay null; only the
@@ -164,10 +164,10 @@ public class GoalEffectBase : MonoBehaviour
 
         // The rect's world position is used as a screen pixel position, which matches an overlay
         // canvas. Using the near clip plane puts the trail just in front of the particle camera.
-        screenPos = particleCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, particleCamera.GetComponent<Camera>().nearClipPlane));
+        worldPos = particleCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, particleCamera.GetComponent<Camera>().nearClipPlane));
         // The trail is not parented to this object, so OnDestroy has to remove it.
         trans_p = Instantiate(trans_Particle);
-        trans_p.position = screenPos;
+        trans_p.position = worldPos;
 
         Transform shine = transform.Find("shine");
 
@@ -267,9 +267,9 @@ public class GoalEffectBase : MonoBehaviour
     void Update()
     {
         // The trail is moved every frame so it follows the icon through the tweens.
-        screenPos = particleCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, particleCamera.GetComponent<Camera>().nearClipPlane));
+        worldPos = particleCamera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(rect.position.x, rect.position.y, particleCamera.GetComponent<Camera>().nearClipPlane));
 
-        trans_p.position = screenPos;
+        trans_p.position = worldPos;
     }
 
     void OnDestroy()
