@@ -6,7 +6,7 @@ public class DropSoundScript : MonoBehaviour
     public DropSound sound;
     public GameObject Particle;
 
-    AudioClip audio_toufangac;
+    AudioClip dropClip;
 
     public int StarY = 19;
     public int CollisionY = 11;
@@ -33,7 +33,7 @@ public class DropSoundScript : MonoBehaviour
         if (sound != DropSound.None)
         {
             // The clip is loaded from Audios/ using the enum value's name.
-            audio_toufangac = Resources.Load(string.Format("Audios/{0}", sound.ToString()), typeof(AudioClip)) as AudioClip;
+            dropClip = Resources.Load(string.Format("Audios/{0}", sound.ToString()), typeof(AudioClip)) as AudioClip;
         }
     }
 
@@ -48,9 +48,9 @@ public class DropSoundScript : MonoBehaviour
                 if (collisionInfo.gameObject.name == "tuiban" || collisionInfo.gameObject.name == "M_portectbottom")
                 {
                     isPlaySound = true;
-                    if (audio_toufangac != null)
+                    if (dropClip != null)
                     {
-                        AudioManager.Init.PlayOneShot(audio_toufangac);
+                        AudioManager.Init.PlayOneShot(dropClip);
                     }
                     // A big coin also shakes the platform and gets a spin impulse.
                     if (name.Contains("Coin_Big"))
@@ -66,8 +66,8 @@ public class DropSoundScript : MonoBehaviour
             // here only when there is no sound left to wait for.
             if (!isParticle && Particle != null)
             {
-                var Pobj = Instantiate(Particle);
-                Pobj.transform.position = transform.position;
+                var particle = Instantiate(Particle);
+                particle.transform.position = transform.position;
 
                 isParticle = true;
                 if (sound == DropSound.None)

@@ -80,15 +80,15 @@ public class NewSpinScript : MonoBehaviour
             }
             if (i >= TextList.Count)
             {
-                var go = Instantiate(reward_text);
-                go.transform.SetParent(transform);
+                var label = Instantiate(reward_text);
+                label.transform.SetParent(transform);
                 // Labels for values of 100 or more sit at 65% of the radius. Smaller values sit at
                 // 70%.
-                go.transform.localPosition = new Vector3(x, y, 0) * (item.value >= 100 ? 0.65f : 0.7f);
-                go.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-                go.transform.localScale = Vector3.one;
-                go.text = item.value.ToString();
-                TextList.Add(go);
+                label.transform.localPosition = new Vector3(x, y, 0) * (item.value >= 100 ? 0.65f : 0.7f);
+                label.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
+                label.transform.localScale = Vector3.one;
+                label.text = item.value.ToString();
+                TextList.Add(label);
             }
             else
             {
@@ -120,15 +120,15 @@ public class NewSpinScript : MonoBehaviour
             var y = Radius * Mathf.Sin(angle * Mathf.PI / 180);
             // A for loop shares one variable across iterations, so the completion callback needs
             // its own copy of the index.
-            var i1 = i;
+            var itemIndex = i;
             // TextList must already hold at least one label per multiplier item. The coin wheel
             // layout in Start creates them.
-            TextList[i1].text = "X " + item.value;
-            TextList[i1].transform.localPosition = new Vector3(x, y, 0) * 0.8f;
-            TextList[i1].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
+            TextList[itemIndex].text = "X " + item.value;
+            TextList[itemIndex].transform.localPosition = new Vector3(x, y, 0) * 0.8f;
+            TextList[itemIndex].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
             TextList[i].gameObject.transform.DOScale(Vector3.zero, .1f).SetUpdate(true).OnComplete(() =>
             {
-                TextList[i1].gameObject.transform.DOScale(Vector3.one, .3f).SetUpdate(true);
+                TextList[itemIndex].gameObject.transform.DOScale(Vector3.one, .3f).SetUpdate(true);
             });
         }
     }
@@ -199,20 +199,20 @@ public class NewSpinScript : MonoBehaviour
         var spinTime = Mathf.Abs(target - rotation) / 600f + 2.5f;
         spining = true;
         StartCoroutine(Begin(target, spinTime, callback, auto));
-        var acSpin = Resources.Load<AudioClip>("Audios/spin_run");
+        var runClip = Resources.Load<AudioClip>("Audios/spin_run");
         // The run clip plays as many whole times as fit in the spin. The slow clip fills the
         // remainder and is started so it ends with the spin.
-        var count = (int)(spinTime / acSpin.length);
-        StartCoroutine(AudioManager.Init.PlayShot(acSpin, count));
-        var acSpin2 = Resources.Load<AudioClip>("Audios/spin_slow");
-        var count2 = (int)((spinTime - acSpin.length * count) / acSpin2.length);
-        StartCoroutine(PlaySpinSlow(acSpin2, spinTime - acSpin2.length * count2, count2));
+        var runCount = (int)(spinTime / runClip.length);
+        StartCoroutine(AudioManager.Init.PlayShot(runClip, runCount));
+        var slowClip = Resources.Load<AudioClip>("Audios/spin_slow");
+        var slowCount = (int)((spinTime - runClip.length * runCount) / slowClip.length);
+        StartCoroutine(PlaySpinSlow(slowClip, spinTime - slowClip.length * slowCount, slowCount));
     }
 
-    private IEnumerator PlaySpinSlow(AudioClip ac, float wait, int count)
+    private IEnumerator PlaySpinSlow(AudioClip clip, float wait, int count)
     {
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(wait));
-        StartCoroutine(AudioManager.Init.PlayShot(ac, count));
+        StartCoroutine(AudioManager.Init.PlayShot(clip, count));
     }
 
     private IEnumerator Begin(float target, float spinTime, Action<GameObject, float> callback, bool auto)
