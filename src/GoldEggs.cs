@@ -165,8 +165,8 @@ public class GoldEggs : MonoBehaviour
         btn_stop.SetActive(false);
 
         // Indexed by sprite index (0..2), not by on-screen slot.
-        CoinCount = new int[3];
-        RewardType = new int[3];
+        CoinCount = new int[Length];
+        RewardType = new int[Length];
 
         ItemProperty item= SpecialManager.GetInstance().RandomSkillFavo();
         Sprite itemSprite;
@@ -188,7 +188,7 @@ public class GoldEggs : MonoBehaviour
 
         // rdmSequence[i] is the on-screen slot showing sprite i, so the three values need to be
         // distinct slots 0..2.
-        int[] rdmSequence = RandomHelper.Init.GetArray(3);
+        int[] rdmSequence = RandomHelper.Init.GetArray(Length);
 
         for (int i = 0; i < im_items.Length; i++)
         {
@@ -453,7 +453,7 @@ public class GoldEggs : MonoBehaviour
                 {
                     int rdm = UnityEngine.Random.Range(0, 100);
                     int j = 0;
-                    for (int k = 0; k < 3; k++)
+                    for (int k = 0; k < Length; k++)
                     {
                         int sum = ExtensionHelper.Init.Sum(XmlConfigManager.Init._XmlConfig.Common.GoldEggsPby, k);
                         if (rdm < sum)
@@ -538,7 +538,7 @@ public class GoldEggs : MonoBehaviour
                 this.gameObject.SetActive(false);
 
 
-                for (int i2 = 0; i2 < 3; i2++)
+                for (int i2 = 0; i2 < Length; i2++)
                 {
                     this.eggs[i2].SetActive(false);
                 }
