@@ -103,15 +103,15 @@ public class SkillCard : MonoBehaviour
         level = Mathf.Clamp(level, 0, xmlData.LevelList.Count - 1);
         upSkillLevel = xmlData.LevelList[level];
         int i = 1;
-        foreach (var _item in LastRequireItems)
+        foreach (var item in LastRequireItems)
         {
             if (i > FavItemImageList.Count)
                 break;
-            NewFavItem favItem2 = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems.Find(c => c.Id == _item.Key);
-            if (favItem2 == null)
+            NewFavItem favItem = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems.Find(c => c.Id == item.Key);
+            if (favItem == null)
                 continue;
-            FavItemImageList[i - 1].sprite = SkillPanel.Instance.GetSpriteByName(favItem2.Name);
-            if (!upSkillLevel.RequireItems.ContainsKey(_item.Key))
+            FavItemImageList[i - 1].sprite = SkillPanel.Instance.GetSpriteByName(favItem.Name);
+            if (!upSkillLevel.RequireItems.ContainsKey(item.Key))
             {
                 // Greyed slot for an item the current level does not need. 142/255 ≈ 0.557 per
                 // channel; alpha stays 1.
@@ -125,20 +125,20 @@ public class SkillCard : MonoBehaviour
                 // At max level only the owned count is shown, with no target and no ready mark.
                 if (VB.Init.SkillList[SkillId] >= xmlData.LevelList.Count)
                 {
-                    FavItemCountList[i - 1].text = VB.Init.NewFavItemList[_item.Key].ToString();
+                    FavItemCountList[i - 1].text = VB.Init.NewFavItemList[item.Key].ToString();
                     FavItemReadyList[i - 1].gameObject.SetActive(false);
                 }
                 else
                 {
-                    if (VB.Init.NewFavItemList[_item.Key] < upSkillLevel.RequireItems[_item.Key])
+                    if (VB.Init.NewFavItemList[item.Key] < upSkillLevel.RequireItems[item.Key])
                     {
-                        FavItemCountList[i - 1].text = "<color=#ff0000ff>" + VB.Init.NewFavItemList[_item.Key] + "</color>" + " / " + upSkillLevel.RequireItems[_item.Key];
+                        FavItemCountList[i - 1].text = "<color=#ff0000ff>" + VB.Init.NewFavItemList[item.Key] + "</color>" + " / " + upSkillLevel.RequireItems[item.Key];
                     }
                     else
                     {
-                        FavItemCountList[i - 1].text = VB.Init.NewFavItemList[_item.Key] + " / " + upSkillLevel.RequireItems[_item.Key];
+                        FavItemCountList[i - 1].text = VB.Init.NewFavItemList[item.Key] + " / " + upSkillLevel.RequireItems[item.Key];
                     }
-                    if (VB.Init.NewFavItemList[_item.Key] >= upSkillLevel.RequireItems[_item.Key])
+                    if (VB.Init.NewFavItemList[item.Key] >= upSkillLevel.RequireItems[item.Key])
                         FavItemReadyList[i - 1].gameObject.SetActive(true);
                     else
                         FavItemReadyList[i - 1].gameObject.SetActive(false);

@@ -20,9 +20,9 @@ public class SkillManager : MonoBehaviour
 
     public void GetNewFavItem(string objname, int count=1)
     {
-        var obj = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems.FirstOrDefault(c => c.Name == objname);
-        if (obj == null) return;
-        GetNewFavItem(obj.Id, count);
+        var favItem = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems.FirstOrDefault(c => c.Name == objname);
+        if (favItem == null) return;
+        GetNewFavItem(favItem.Id, count);
     }
 
     private void GetNewFavItem(int id, int count=1)
@@ -61,8 +61,7 @@ public class SkillManager : MonoBehaviour
         if (level <= 0) return 0f;
         var skillDetail = XmlConfigManager.Init._XmlConfig.SkillList.SkillDetails.FirstOrDefault(c => c.Id == skillId);
         if (skillDetail == null) return 0f;
-        var gainValue = skillDetail.LevelList[level - 1].GainValue;
-        return gainValue;
+        return skillDetail.LevelList[level - 1].GainValue;
     }
 
     public int CheckSkillFinish()

@@ -45,7 +45,7 @@ public class SkillPanel : MonoBehaviour
         // at level 0 by SkillCard.Init.
         for (int i = 0; i < XmlConfigManager.Init._XmlConfig.SkillList.SkillDetails.Count; i++)
         {
-            GameObject go = Instantiate(SkillItemPrefab) as GameObject;
+            GameObject go = Instantiate(SkillItemPrefab);
             go.transform.SetParent(Grid.transform);
             go.transform.localScale = Vector3.one;
             SkillCard sc = go.GetComponent<SkillCard>();
