@@ -32,7 +32,7 @@ public class DailyQuestProBase : MonoBehaviour
 	string lasttime;
 	string next;
 	TimeSpan ts;
-	DailyQuest tr;
+	DailyQuest quest;
 
 	void Start ()
 	{
@@ -59,9 +59,9 @@ public class DailyQuestProBase : MonoBehaviour
 		
 		this.lasttime = LanguageService.Instance.GetFromFile ("Common", "TimeLeft", string.Empty);
 		this.next = LanguageService.Instance.GetFromFile ("UI", "DQP.Next", string.Empty);
-		tr = GameDataManager.GameData.DailyQuestPro;
+		quest = GameDataManager.GameData.DailyQuestPro;
 
-		switch (tr.TaskType) {
+		switch (quest.TaskType) {
 		case TaskType.CollectCoin:
 			this.im_goal.sprite = this.sp_coin;
 			break;
@@ -94,43 +94,43 @@ public class DailyQuestProBase : MonoBehaviour
 			break;
 		}
 		this.im_goal.SetNativeSize();
-		this.lb_Desc.text = LanguageService.Instance.GetFromFile ("UI", string.Format("DQP.{0}", tr.TaskType.ToString ()), string.Empty);
+		this.lb_Desc.text = LanguageService.Instance.GetFromFile ("UI", string.Format("DQP.{0}", quest.TaskType.ToString ()), string.Empty);
 
-		bool soloIsSet = false;
-		for (int i1 = 0; i1 < tr.DailyReward.Count; i1++) {
-			this.lb_step [i1].text = string.Format("x{0}", tr.DailyReward [i1].Reward);
+		bool progressIsSet = false;
+		for (int step = 0; step < quest.DailyReward.Count; step++) {
+			this.lb_step [step].text = string.Format("x{0}", quest.DailyReward [step].Reward);
 			float unit = 0;
-			int count = 0;
-			if (!tr.DailyReward [i1].IsCompeted && !soloIsSet) {
-				if (i1 == 1) {
+			int previousTarget = 0;
+			if (!quest.DailyReward [step].IsCompeted && !progressIsSet) {
+				if (step == 1) {
 					unit = 0.3333f;
 				}
-				else if (i1 == 2) {
+				else if (step == 2) {
 					unit = 0.6666f;
 				}
-				if (i1 > 0) {
-					count = tr.DailyReward [i1 - 1].Target;
+				if (step > 0) {
+					previousTarget = quest.DailyReward [step - 1].Target;
 				}
-				this.im_pgs.fillAmount = unit + ( (float)tr.DailyReward [i1].Current / (float)(tr.DailyReward [i1].Target - count) ) * 0.3333f;
-				this.lb_next.text = string.Format(next, tr.DailyReward [i1].Target);
-				soloIsSet = true;
+				this.im_pgs.fillAmount = unit + ( (float)quest.DailyReward [step].Current / (float)(quest.DailyReward [step].Target - previousTarget) ) * 0.3333f;
+				this.lb_next.text = string.Format(next, quest.DailyReward [step].Target);
+				progressIsSet = true;
 			}
 		}
-		if (tr.IsCompeted) {
+		if (quest.IsCompeted) {
 			this.lb_next.text = LanguageService.Instance.GetFromFile ("Common", "COMPLETED", string.Empty); //目标已完成
 		}
-		this.lb_current.text = tr.Current.ToString();
+		this.lb_current.text = quest.Current.ToString();
 
-		if (tr.DailyReward [1].RewardType == TaskRewardType.PlateCoin) {
+		if (quest.DailyReward [1].RewardType == TaskRewardType.PlateCoin) {
 			this.im_step1.sprite = this.sp_plate;
 		}
-		else if (tr.DailyReward [1].RewardType == TaskRewardType.SpiderCoin) {
+		else if (quest.DailyReward [1].RewardType == TaskRewardType.SpiderCoin) {
 			this.im_step1.sprite = this.sp_spider;
 		}
-		else if (tr.DailyReward [1].RewardType == TaskRewardType.Wall) {
+		else if (quest.DailyReward [1].RewardType == TaskRewardType.Wall) {
 			this.im_step1.sprite = this.sp_wall;
 		}
-		else if (tr.DailyReward [1].RewardType == TaskRewardType.SlotLarger) {
+		else if (quest.DailyReward [1].RewardType == TaskRewardType.SlotLarger) {
 			this.im_step1.sprite = this.sp_slotlarger;
 		}
 
@@ -150,7 +150,7 @@ public class DailyQuestProBase : MonoBehaviour
 	
 	void Update ()
 	{
-		this.ts = tr.EndTime - TimeManager.Init.Now ();
+		this.ts = quest.EndTime - TimeManager.Init.Now ();
 		this.lb_lastTime.text = string.Format(lasttime,
 		                                      string.Format ("{0:D2}:{1:D2}:{2:D2}", this.ts.Hours, this.ts.Minutes, this.ts.Seconds));
 	}

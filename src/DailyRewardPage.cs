@@ -114,14 +114,14 @@ public class DailyRewardPage : MonoBehaviour
         // The OK button is hidden first so it can't be pressed again while the reward is granted.
         transform.Find("btn_ok").gameObject.SetActive(false);
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.1f));
-        var Camera = GameObject.Find("Main Camera");
+        var mainCamera = GameObject.Find("Main Camera");
         // Without the main camera the coroutine stops here, before anything is granted or saved.
-        if (Camera == null)
+        if (mainCamera == null)
         {
             yield return null;
             yield break;
         }
-        var ps = Camera.GetComponent<PlayScene>();
+        var ps = mainCamera.GetComponent<PlayScene>();
         GameDataManager.GameData.DailylReward_Status[currentDay] = true;
         // These checks use the counter before it is incremented, so 6, 14 and 24 mean this claim
         // reaches day 7, 15 or 25. The milestone bonus comes on top of the day reward and starts
