@@ -53,8 +53,8 @@ public class PanelScript : MonoBehaviour {
 			// Killing the running tweens stops a fling or snap-back from fighting the finger.
 			move.Clear ();
 			for (int i = 0; i < transform.childCount; i++) {
-				Transform tra = transform.GetChild (i);
-				tra.transform.DOKill ();
+				Transform child = transform.GetChild (i);
+				child.transform.DOKill ();
 			}
 		}
 		if (gesture.State == GestureRecognitionState.InProgress) {
@@ -64,37 +64,37 @@ public class PanelScript : MonoBehaviour {
 			offset = firstChild.localPosition.y - 222;
 			// Scales pixels to an 800-unit reference height. On a 1600 px screen a 10 px drag
 			// moves 5 units.
-			float f = gesture.DeltaMove.y * (800f / Screen.height);
+			float delta = gesture.DeltaMove.y * (800f / Screen.height);
 			// Keeps up to the last 4 deltas in one direction; a reversal starts the history over
 			// so the fling follows the latest direction.
 			if (move.Count > 0) {
-				if (move [move.Count - 1] > 0 && f < 0 || move [move.Count - 1] < 0 && f > 0) {
+				if (move [move.Count - 1] > 0 && delta < 0 || move [move.Count - 1] < 0 && delta > 0) {
 					move.Clear ();
 				}
 			}
-			move.Add (f);
+			move.Add (delta);
 			if (move.Count > 4) {
 				move.RemoveAt (0);
 			}
 			// Limits offset to -150 .. 150 + maxOffset. With 8 rows, maxOffset is 3 * 116 = 348,
 			// so the upper limit is 498.
-			if (f < 0) {
-				float s = offset + f;
-				if (s < -150)
-					s = -150;
-				f = s - offset;
+			if (delta < 0) {
+				float target = offset + delta;
+				if (target < -150)
+					target = -150;
+				delta = target - offset;
 			} else {
 				int maxOffset = (transform.childCount - 5) * 116;
 				if (maxOffset < 0) {
 					maxOffset = 0;
 				}
-				float s = offset + f;
-				if (s > 150 + maxOffset)
-					s = 150 + maxOffset;
-				f = s - offset;
+				float target = offset + delta;
+				if (target > 150 + maxOffset)
+					target = 150 + maxOffset;
+				delta = target - offset;
 			}
 			for (int i = 0; i < transform.childCount; i++) {
-				transform.GetChild (i).transform.localPosition += new Vector3 (0, f, 0); 
+				transform.GetChild (i).transform.localPosition += new Vector3 (0, delta, 0); 
 			}
 		}
 		if (gesture.State == GestureRecognitionState.Ended) {
@@ -107,44 +107,44 @@ public class PanelScript : MonoBehaviour {
 			// The fling is the average recent delta times 23. An average of 10 gives 230 units,
 			// clamped the same way but with 130 per extra row.
 			move.Add (gesture.DeltaMove.y * (800f / Screen.height));
-			float tem = 0;
+			float sum = 0;
 			for (int i = 0; i < move.Count; i++) {
-				tem += move [i];
+				sum += move [i];
 			}
-			float offf = tem / move.Count;
+			float avg = sum / move.Count;
 			int maxOffset = (transform.childCount - 5) * 130;
 			if (maxOffset < 0) {
 				maxOffset = 0;
 			}
-			int yindao = 23;
-			if (offf < 0) {
-				float s = offset + offf*yindao;
-				if (s < -150)
-					s = -150;
-				offf = (s - offset) / yindao;
+			int flingFactor = 23;
+			if (avg < 0) {
+				float target = offset + avg*flingFactor;
+				if (target < -150)
+					target = -150;
+				avg = (target - offset) / flingFactor;
 			} else {
-				float s = offset + offf * yindao;
-				if (s > 150 + maxOffset)
-					s = 150 + maxOffset;
-				offf = (s - offset) / yindao;
+				float target = offset + avg * flingFactor;
+				if (target > 150 + maxOffset)
+					target = 150 + maxOffset;
+				avg = (target - offset) / flingFactor;
 			}
 
 			for (int i = 0; i < transform.childCount; i++) {
-				Transform tra = transform.GetChild (i);
-				tra.transform.DOLocalMoveY (tra.transform.localPosition.y + offf*yindao, 0.6f).SetEase (Ease.OutQuart).SetUpdate (true); 
+				Transform child = transform.GetChild (i);
+				child.transform.DOLocalMoveY (child.transform.localPosition.y + avg*flingFactor, 0.6f).SetEase (Ease.OutQuart).SetUpdate (true); 
 			}
-			offset += offf * yindao;
+			offset += avg * flingFactor;
 			// If the fling ends past either end, rows snap back to the resting layout after 0.1 s.
 			// SetUpdate(true) lets this run while timeScale is 0.
 			if (offset < 0) {
 				for (int i = 0; i < transform.childCount; i++) {
-					Transform tra = transform.GetChild (i);
-					tra.transform.DOLocalMoveY (222 - i * 116, 0.5f).SetEase (Ease.OutQuart).SetDelay (0.1f).SetUpdate (true); 
+					Transform child = transform.GetChild (i);
+					child.transform.DOLocalMoveY (222 - i * 116, 0.5f).SetEase (Ease.OutQuart).SetDelay (0.1f).SetUpdate (true); 
 				}
 			} else if (offset > maxOffset) {
 				for (int i = 0; i < transform.childCount; i++) {
-					Transform tra = transform.GetChild (i);
-					tra.transform.DOLocalMoveY (222 - i * 116 + maxOffset, 0.5f).SetEase (Ease.OutQuart).SetDelay (0.1f).SetUpdate (true); 
+					Transform child = transform.GetChild (i);
+					child.transform.DOLocalMoveY (222 - i * 116 + maxOffset, 0.5f).SetEase (Ease.OutQuart).SetDelay (0.1f).SetUpdate (true); 
 				}
 			}
 			move.Clear ();

@@ -13,9 +13,9 @@ public class PayTableHelper : MonoBehaviour {
 			var isHit = Physics.Raycast (Camera.main.ScreenPointToRay (Input.mousePosition), out hit);
 			if (isHit && hit.collider.name == "payTable") {
 				checkTime = 1;
-				var rateObj = Instantiate (Resources.Load ("Prefabs/UI/PayTable")) as GameObject;
+				var payTableObj = Instantiate (Resources.Load ("Prefabs/UI/PayTable")) as GameObject;
 				GameObject go=GameObject.Find ("cvs_Main/cvs_UI");
-				rateObj.transform.SetParent (go.transform, false);
+				payTableObj.transform.SetParent (go.transform, false);
 			}
 
 		}

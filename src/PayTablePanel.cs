@@ -93,9 +93,9 @@ public class PayTablePanel : MonoBehaviour
 
                 for (int i = 0; i < Panel.transform.childCount; i++)
                 {
-                    var _item = Panel.transform.GetChild(i);
+                    var row = Panel.transform.GetChild(i);
 
-                    _item.transform.DOKill();
+                    row.transform.DOKill();
                 }
 
                 break;
@@ -146,18 +146,18 @@ public class PayTablePanel : MonoBehaviour
                 {
                     // Five rows are taken to fit in view. With 8 rows the range is (8-5)*116 =
                     // 348, so dragging up stops at offset 498.
-                    int childcount = (Panel.transform.childCount - 5) * 116;
+                    int maxOffset = (Panel.transform.childCount - 5) * 116;
 
-                    if (childcount < 0)
+                    if (maxOffset < 0)
                     {
-                        childcount = 0;
+                        maxOffset = 0;
                     }
 
                     float down = offset + deltaMove;
 
-                    if (down > 150 + childcount)
+                    if (down > 150 + maxOffset)
                     {
-                        down = 150 + childcount;
+                        down = 150 + maxOffset;
                     }
 
                     deltaMove = down - offset;
@@ -193,47 +193,47 @@ public class PayTablePanel : MonoBehaviour
                 // five samples.
                 float avg = sum / move.Count;
 
-                int childcount2 = (Panel.transform.childCount - 5) * 116;
+                int flingMaxOffset = (Panel.transform.childCount - 5) * 116;
 
-                if (childcount2 < 0)
+                if (flingMaxOffset < 0)
                 {
-                    childcount2 = 0;
+                    flingMaxOffset = 0;
                 }
 
                 // The fling distance is the average delta times 23, e.g. an average of 4 carries
                 // the list 92 units.
-                int magic = 23;
+                int flingFactor = 23;
 
                 // Applies the same 150-unit overshoot limits as during the drag, but to the fling
                 // target.
                 if (avg < 0)
                 {
-                    float up = offset + avg * magic;
+                    float up = offset + avg * flingFactor;
 
                     if (up < -150)
                     {
                         up = -150;
                     }
 
-                    avg = (up - offset) / magic;
+                    avg = (up - offset) / flingFactor;
                 }
                 else
                 {
-                    float down = offset + avg * magic;
+                    float down = offset + avg * flingFactor;
 
-                    if (down > 150 + childcount2)
+                    if (down > 150 + flingMaxOffset)
                     {
-                        down = 150 + childcount2;
+                        down = 150 + flingMaxOffset;
                     }
 
-                    avg = (down - offset) / magic;
+                    avg = (down - offset) / flingFactor;
                 }
 
                 for (int i = 0; i < Panel.transform.childCount; i++)
                 {
-                    var _item = Panel.transform.GetChild(i);
+                    var row = Panel.transform.GetChild(i);
 
-                    Tweener tween = _item.transform.DOLocalMoveY(_item.transform.localPosition.y + avg * magic, 0.6f, false);
+                    Tweener tween = row.transform.DOLocalMoveY(row.transform.localPosition.y + avg * flingFactor, 0.6f, false);
 
                     tween.SetEase(Ease.OutQuart);
 
@@ -242,16 +242,16 @@ public class PayTablePanel : MonoBehaviour
 
                 // From here the offset is where the fling will stop, not where the rows are now,
                 // so the checks below act on the end position.
-                offset += avg * magic;
+                offset += avg * flingFactor;
 
                 // Past the top: after 0.1 s the rows snap back to their rest positions.
                 if (offset < 0)
                 {
                     for (int i = 0; i < Panel.transform.childCount; i++)
                     {
-                        var _item = Panel.transform.GetChild(i);
+                        var row = Panel.transform.GetChild(i);
 
-                        Tweener tween = _item.transform.DOLocalMoveY(222 - i * 116, 0.5f, false);
+                        Tweener tween = row.transform.DOLocalMoveY(222 - i * 116, 0.5f, false);
 
                         tween.SetEase(Ease.OutQuart);
 
@@ -260,13 +260,13 @@ public class PayTablePanel : MonoBehaviour
                         tween.SetUpdate(true);
                     }
                 }
-                else if (offset > childcount2)
+                else if (offset > flingMaxOffset)
                 {
                     for (int i = 0; i < Panel.transform.childCount; i++)
                     {
-                        var _item = Panel.transform.GetChild(i);
+                        var row = Panel.transform.GetChild(i);
 
-                        Tweener tween = _item.transform.DOLocalMoveY(222 - i * 116 + childcount2, 0.5f, false);
+                        Tweener tween = row.transform.DOLocalMoveY(222 - i * 116 + flingMaxOffset, 0.5f, false);
 
                         tween.SetEase(Ease.OutQuart);
 
