@@ -220,9 +220,9 @@ public class SettingPanelScript : MonoBehaviour
             case 7:
                 // The flag is set before the rate panel is created.
                 VB.Init.IsShowRate = true;
-                var go1 = Instantiate(Rate);
-                go1.ReviewType = ReviewType.Menu;
-                go1.transform.SetParent(cvs_Main.transform, false);
+                var ratePanel = Instantiate(Rate);
+                ratePanel.ReviewType = ReviewType.Menu;
+                ratePanel.transform.SetParent(cvs_Main.transform, false);
                 break;
             //点击更多游戏
             case 8:

@@ -94,8 +94,8 @@ public class UnlockScript : MonoBehaviour
                 if (btn_scene != null)
                 {
                     // Turns the sibling btn_scene Animator back on, if that sibling exists.
-                    var btn_scene_script = btn_scene.GetComponent<Animator>();
-                    btn_scene_script.enabled = true;
+                    var btn_scene_animator = btn_scene.GetComponent<Animator>();
+                    btn_scene_animator.enabled = true;
                 }
                 Destroy(gameObject);
 
