@@ -36,17 +36,17 @@ public class CurrentLanguage
         language = value;
         // Texts refresh before fonts, as FontHelper picks its font from Language. Only active
         // objects are found.
-        var languags = GameObject.FindObjectsOfType<LanguageText>();
-        if (languags == null) return;
-        for (int i = 0; i < languags.Length; i++)
+        var languageTexts = GameObject.FindObjectsOfType<LanguageText>();
+        if (languageTexts == null) return;
+        for (int i = 0; i < languageTexts.Length; i++)
         {
-            languags[i].SetText(languags[i].File,languags[i].Key,string.Empty,languags[i].param);    
+            languageTexts[i].SetText(languageTexts[i].File,languageTexts[i].Key,string.Empty,languageTexts[i].param);    
         }
-        var fonthelpers = GameObject.FindObjectsOfType<Style.FontHelper>();
-        if (fonthelpers == null) return;
-        for (int i = 0; i < fonthelpers.Length; i++)
+        var fontHelpers = GameObject.FindObjectsOfType<Style.FontHelper>();
+        if (fontHelpers == null) return;
+        for (int i = 0; i < fontHelpers.Length; i++)
         {
-            fonthelpers[i].Refresh();
+            fontHelpers[i].Refresh();
         }
     }
 }

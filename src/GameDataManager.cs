@@ -131,12 +131,12 @@ public class GameDataManager : MonoBehaviour
 				Debug.Log("####GameData.referrer " + GameData.referrer);
 				if (GameData.referrer.Contains("&"))
 				{
-					string[] bs = GameData.referrer.ToLower().Split('&');
-					for (int i = 0; i < bs.Length; i++)
+					string[] queryParts = GameData.referrer.ToLower().Split('&');
+					for (int i = 0; i < queryParts.Length; i++)
 					{
-						if (bs[i].Contains("utm_source"))
+						if (queryParts[i].Contains("utm_source"))
 						{
-							GameData.referrer = bs[i].Replace("utm_source=", string.Empty);
+							GameData.referrer = queryParts[i].Replace("utm_source=", string.Empty);
 							break;
 						}
 					}
@@ -247,13 +247,13 @@ public class GameDataManager : MonoBehaviour
 		{
 			// The balance reported is after the change: spending 50 from 200 reports
 			// "Coin:50:150".
-			int coin = GameData.PlayerCoins;
+			int balance = GameData.PlayerCoins;
 			if (amount > 0) {
-				string item = "Coin:" + amount + ":" + coin;
-				ReportScript.Init.CoinItem2(null, null, null, null, item, reason);
+				string gainCoin = "Coin:" + amount + ":" + balance;
+				ReportScript.Init.CoinItem2(null, null, null, null, gainCoin, reason);
 			} else {
-				string coin2 = "Coin:" + Mathf.Abs(amount) + ":" + coin;
-				ReportScript.Init.CoinItem2(null, coin2, reason, null, null, null);
+				string lostCoin = "Coin:" + Mathf.Abs(amount) + ":" + balance;
+				ReportScript.Init.CoinItem2(null, lostCoin, reason, null, null, null);
 			}
 		}
 		else
@@ -313,11 +313,11 @@ public class GameDataManager : MonoBehaviour
 		}
 		// An item name not handled above changes no count but is still reported with total 0.
 		if (itemAmount > 0) {
-			string str2 = item + ":" + itemAmount + ":" + total;
-			ReportScript.Init.CoinItem2(null, null, null, str2, null, reason);
+			string gainItem = item + ":" + itemAmount + ":" + total;
+			ReportScript.Init.CoinItem2(null, null, null, gainItem, null, reason);
 		} else {
-			string str = item + ":" + Mathf.Abs(itemAmount) + ":" + total;
-			ReportScript.Init.CoinItem2(str, null, reason, null, null, null);
+			string lostItem = item + ":" + Mathf.Abs(itemAmount) + ":" + total;
+			ReportScript.Init.CoinItem2(lostItem, null, reason, null, null, null);
 		}
 	}
 
@@ -336,16 +336,16 @@ public class GameDataManager : MonoBehaviour
 	{
 		// There is no zero check, so an amount of 0 takes the spending branch and is reported.
 		GameData.PlayerDiamond += amount;
-		string gaining = string.Empty;
-		string spending = string.Empty;
+		string gainedItem = string.Empty;
+		string gainedCurrency = string.Empty;
 		if (amount > 0)
 		{
-			spending = "Diamond:" + amount + ":" + GameData.PlayerDiamond;
-			ReportScript.Init.CoinItem2(null, null, null, null, spending, reason);
+			gainedCurrency = "Diamond:" + amount + ":" + GameData.PlayerDiamond;
+			ReportScript.Init.CoinItem2(null, null, null, null, gainedCurrency, reason);
 		}
 		else
 		{
-			string item = "Diamond:" + Mathf.Abs(amount) + ":" + GameData.PlayerDiamond;
+			string spentDiamonds = "Diamond:" + Mathf.Abs(amount) + ":" + GameData.PlayerDiamond;
 			// Items are granted only when diamonds are spent (amount <= 0). Coins are added
 			// directly, not through CoinChange, so achievement slot 7 is not touched here.
 			if (!string.IsNullOrEmpty(gainItem))
@@ -357,7 +357,7 @@ public class GameDataManager : MonoBehaviour
 						{
 							GameData.PlayerCoins += itemAmount;
 							total = GameData.PlayerCoins;
-							spending = gainItem + ":" + itemAmount + ":" + total;
+							gainedCurrency = gainItem + ":" + itemAmount + ":" + total;
 							break;
 						}
 					case "Push":
@@ -365,7 +365,7 @@ public class GameDataManager : MonoBehaviour
 							GameData.PlayerPush += itemAmount;
 							total = GameData.PlayerPush;
 							ReportScript.Init.BuyProp("Push", itemAmount); //他家道具
-							gaining = gainItem + ":" + itemAmount + ":" + total;
+							gainedItem = gainItem + ":" + itemAmount + ":" + total;
 							break;
 						}
 					case "Spider":
@@ -373,7 +373,7 @@ public class GameDataManager : MonoBehaviour
 							GameData.PlayerSpider += itemAmount;
 							total = GameData.PlayerSpider;
 							ReportScript.Init.BuyProp("Spider", itemAmount); //他家道具
-							gaining = gainItem + ":" + itemAmount + ":" + total;
+							gainedItem = gainItem + ":" + itemAmount + ":" + total;
 							break;
 						}
 					case "Wall":
@@ -381,7 +381,7 @@ public class GameDataManager : MonoBehaviour
 							GameData.PlayerWall += itemAmount;
 							total = GameData.PlayerWall;
 							ReportScript.Init.BuyProp("Wall", itemAmount); //他家道具
-							gaining = gainItem + ":" + itemAmount + ":" + total;
+							gainedItem = gainItem + ":" + itemAmount + ":" + total;
 							break;
 						}
 					case "SlotLarger":
@@ -389,12 +389,12 @@ public class GameDataManager : MonoBehaviour
 							GameData.PlayerSlotLarge += itemAmount;
 							total = GameData.PlayerSlotLarge;
 							ReportScript.Init.BuyProp("SlotLarger", itemAmount); //他家道具
-							gaining = gainItem + ":" + itemAmount + ":" + total;
+							gainedItem = gainItem + ":" + itemAmount + ":" + total;
 							break;
 						}
 				}
 			}
-			ReportScript.Init.CoinItem2(null, item, reason, gaining, spending, gainReason);
+			ReportScript.Init.CoinItem2(null, spentDiamonds, reason, gainedItem, gainedCurrency, gainReason);
 		}
 	}
 	

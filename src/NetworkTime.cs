@@ -23,8 +23,8 @@ public class NetworkTime
             DateTime dt = new DateTime(1970, 1, 1);
             try
             {
-                var l = long.Parse(www.text);
-                dt = dt.AddSeconds(l);
+                var seconds = long.Parse(www.text);
+                dt = dt.AddSeconds(seconds);
 
                 if (this.callback != null)
                     this.callback(true, dt);

@@ -28,8 +28,7 @@ public static class Persistence
         string json = CryptoPrefs.GetString(key, string.Empty);
         if (!string.IsNullOrEmpty(json))
         {
-            T result = JsonConverter.DeserializeObject<T>(json);
-            return result;
+            return JsonConverter.DeserializeObject<T>(json);
         }
 
         return defaultValue;

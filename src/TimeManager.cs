@@ -58,10 +58,10 @@ public class TimeManager : MonoBehaviour {
     /// SyncComplete and the loading step advance even on failure. Only success sets Sync and stores
     /// the time.
     /// </summary>
-    void TimeSynComplete(bool secc, DateTime time)
+    void TimeSynComplete(bool success, DateTime time)
     {
         SyncComplete = true;
-        if (secc)
+        if (success)
         {
             Sync = true;
             lastRealTime = Time.realtimeSinceStartup;

@@ -17,7 +17,7 @@ namespace Style
         private static Dictionary<string, Font> FontDic = new Dictionary<string, Font>();
 
         public TextStyle style;
-        private Text lb;
+        private Text label;
 
         void Start()
         {
@@ -27,9 +27,9 @@ namespace Style
 
         void Init()
         {
-            if (lb == null)
+            if (label == null)
             {
-                lb = GetComponent<Text>();
+                label = GetComponent<Text>();
             }
         }
 
@@ -46,7 +46,7 @@ namespace Style
                 {
                     FontDic["Fonts/ARLRDBD"] = Resources.Load<Font>("Fonts/ARLRDBD");
                 }
-                lb.font = FontDic["Fonts/ARLRDBD"];
+                label.font = FontDic["Fonts/ARLRDBD"];
             }
             else
             {
@@ -58,21 +58,21 @@ namespace Style
                         {
                             FontDic["Fonts/华康海报体W12"] = Resources.Load<Font>("Fonts/华康海报体W12");
                         }
-                        lb.font = FontDic["Fonts/华康海报体W12"];
+                        label.font = FontDic["Fonts/华康海报体W12"];
                         break;
                     case "Traditional":
                         if (!FontDic.ContainsKey("Fonts/華康海報體W12"))
                         {
                             FontDic["Fonts/華康海報體W12"] = Resources.Load<Font>("Fonts/華康海報體W12");
                         }
-                        lb.font = FontDic["Fonts/華康海報體W12"];
+                        label.font = FontDic["Fonts/華康海報體W12"];
                         break;
                     default:
                         if (!FontDic.ContainsKey("Fonts/ROCKOULTRAFLF_2"))
                         {
                             FontDic["Fonts/ROCKOULTRAFLF_2"] = Resources.Load<Font>("Fonts/ROCKOULTRAFLF_2");
                         }
-                        lb.font = FontDic["Fonts/ROCKOULTRAFLF_2"];
+                        label.font = FontDic["Fonts/ROCKOULTRAFLF_2"];
                         break;
                 }
             }
