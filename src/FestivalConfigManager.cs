@@ -48,7 +48,7 @@ public class FestivalConfigManager : MonoBehaviour {
         private set;
     }
 
-    public int GifBoxSumPby {
+    public int GiftBoxProbSum {
         get;
         private set;
     }
@@ -242,7 +242,7 @@ public class FestivalConfigManager : MonoBehaviour {
                         GameDataManager.GameData.FestivalKey = Festival.Key;
                     }
 
-                    GifBoxSumPby = Festival.GiftBox.GbItem.Sum(item => item.Prob);
+                    GiftBoxProbSum = Festival.GiftBox.GbItem.Sum(item => item.Prob);
                     InitReward();
                 }
                 Transform t_fest = transform.Find("cvs_Festival");
@@ -346,14 +346,14 @@ public class FestivalConfigManager : MonoBehaviour {
 
                     var names = new List<string>(this.Assets.Keys);
                     foreach (var item in names) {
-                        var p = string.Empty;
-                        foreach (var at in Festival.Asset.AsItem) {
-                            if (at.Name == item) {
-                                p = at.Path;
+                        var assetPath = string.Empty;
+                        foreach (var assetItem in Festival.Asset.AsItem) {
+                            if (assetItem.Name == item) {
+                                assetPath = assetItem.Path;
                                 break;
                             }
                         }
-                        var asset = www.assetBundle.LoadAsset(p);
+                        var asset = www.assetBundle.LoadAsset(assetPath);
                         this.Assets[item] = asset;
                     }
                     www.assetBundle.Unload(false);
@@ -381,14 +381,14 @@ public class FestivalConfigManager : MonoBehaviour {
                 if (www != null && string.IsNullOrEmpty(www.error) && www.isDone) {
                     var names = new List<string>(this.Assets.Keys);
                     foreach (var item in names) {
-                        var p = string.Empty;
-                        foreach (var at in Festival.Asset.AsItem) {
-                            if (at.Name == item) {
-                                p = at.Path;
+                        var assetPath = string.Empty;
+                        foreach (var assetItem in Festival.Asset.AsItem) {
+                            if (assetItem.Name == item) {
+                                assetPath = assetItem.Path;
                                 break;
                             }
                         }
-                        var asset = www.assetBundle.LoadAsset(p);
+                        var asset = www.assetBundle.LoadAsset(assetPath);
                         this.Assets[item] = asset;
                     }
                     www.assetBundle.Unload(false);
@@ -536,7 +536,7 @@ public class FestivalConfigManager : MonoBehaviour {
 
     #region Reward
     public bool InitReward() {
-        var isContain = false;
+        var isRenewed = false;
         if (GameDataManager.GameData.Festival != null) {
             var count = 0;
             if (GameDataManager.GameData.Festival.Items != null) {
@@ -548,35 +548,35 @@ public class FestivalConfigManager : MonoBehaviour {
                     }
                 }
                 if (count >= Festival.RdmPuzzleCount)
-                    isContain = true;
+                    isRenewed = true;
             } else {
-                isContain = true;
+                isRenewed = true;
             }
 
-            if (isContain) {
+            if (isRenewed) {
                 GameDataManager.GameData.Festival.Items = new List<FestivalRewadItem>();
-                for (int i = 0; i < 6; i++) {
+                for (int i = 0; i < FestivalScript.Count; i++) {
                     GameDataManager.GameData.Festival.Items.Add(RdmReward());
                 }
             }
         }
-        return isContain;
+        return isRenewed;
     }
 
     public FestivalRewadItem RdmReward() {
         var list = Festival.GiftBox.GbItem;
-        var num = UnityEngine.Random.Range(0,GifBoxSumPby);
-        var gibox = list[0];
+        var roll = UnityEngine.Random.Range(0,GiftBoxProbSum);
+        var picked = list[0];
         for (int i = 0; i < list.Count; i++) {
-            num -= list[i].Prob;
-            if (num < 0) {
-                gibox = list[i];
+            roll -= list[i].Prob;
+            if (roll < 0) {
+                picked = list[i];
                 break;
             }
         }
         return new FestivalRewadItem {
-            Type = gibox.Type,
-            Count = gibox.Value,
+            Type = picked.Type,
+            Count = picked.Value,
             IsGet = false
         };
     }

@@ -392,18 +392,18 @@ public class FestivalScript : MonoBehaviour {
                 if (GameDataManager.GameData.Festival == null || GameDataManager.GameData.Festival.Items == null)
                     return;
                 var objName = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
-                int index_obj = 0;
+                int tileIndex = 0;
                 try
                 {
                     // A selected object whose name does not parse ends the click without a reward.
-                    index_obj = int.Parse(objName.GetNumeric());
+                    tileIndex = int.Parse(objName.GetNumeric());
                 }
                 catch
                 {
                     break;
                 }
 
-                if (GameDataManager.GameData.Festival.Items[index_obj].IsGet == false)
+                if (GameDataManager.GameData.Festival.Items[tileIndex].IsGet == false)
                 {
                     // With too few tokens, the counter shakes and nothing is spent.
                     if (GameDataManager.GameData.Festival.ItemCount < FestivalConfigManager.Init.Festival.UnlockPuzzleCount)
@@ -427,64 +427,64 @@ public class FestivalScript : MonoBehaviour {
                     // Tokens are taken before the reward is credited. For example, 5 tokens with
                     // an UnlockPuzzleCount of 3 leaves 2.
                     GameDataManager.GameData.Festival.ItemCount -= FestivalConfigManager.Init.Festival.UnlockPuzzleCount;
-                    GameDataManager.GameData.Festival.Items[index_obj].IsGet = true;
+                    GameDataManager.GameData.Festival.Items[tileIndex].IsGet = true;
 
-                    puzzles[index_obj].DOScale(1.5f, 0.4f).SetUpdate(true);
-                    puzzles[index_obj].GetComponent<Image>().DOFade(0, 0.8f).SetUpdate(true).OnComplete(() => {
-                        puzzles[index_obj].gameObject.SetActive(false);
+                    puzzles[tileIndex].DOScale(1.5f, 0.4f).SetUpdate(true);
+                    puzzles[tileIndex].GetComponent<Image>().DOFade(0, 0.8f).SetUpdate(true).OnComplete(() => {
+                        puzzles[tileIndex].gameObject.SetActive(false);
                     });
-                    trans_items[index_obj].gameObject.SetActive(true);
-                    if (0 <= index_obj && index_obj <= 2)
+                    trans_items[tileIndex].gameObject.SetActive(true);
+                    if (0 <= tileIndex && tileIndex <= 2)
                     {
-                        trans_items[index_obj].localPosition = new Vector3(trans_items[index_obj].localPosition.x, 70, 0);
+                        trans_items[tileIndex].localPosition = new Vector3(trans_items[tileIndex].localPosition.x, 70, 0);
                     }
-                    im_items[index_obj].gameObject.SetActive(true);
-                    lb_items[index_obj].gameObject.SetActive(true);
-                    im_items[index_obj].sprite = res_sprite[GameDataManager.GameData.Festival.Items[index_obj].Type];
-                    lb_items[index_obj].text = string.Format("X{0}", GameDataManager.GameData.Festival.Items[index_obj].Count);
-                    if (GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Wall || GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Spider ||
-                        GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Plate)
+                    im_items[tileIndex].gameObject.SetActive(true);
+                    lb_items[tileIndex].gameObject.SetActive(true);
+                    im_items[tileIndex].sprite = res_sprite[GameDataManager.GameData.Festival.Items[tileIndex].Type];
+                    lb_items[tileIndex].text = string.Format("X{0}", GameDataManager.GameData.Festival.Items[tileIndex].Count);
+                    if (GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Wall || GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Spider ||
+                        GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Plate)
                     {
-                        im_items[index_obj].transform.localScale = Vector3.one*0.7f;
+                        im_items[tileIndex].transform.localScale = Vector3.one*0.7f;
                     }
                     else
                     {
-                        im_items[index_obj].transform.localScale = Vector3.one;
+                        im_items[tileIndex].transform.localScale = Vector3.one;
                     }
-                    im_items[index_obj].SetNativeSize();
-                    trans_items[index_obj].transform.SetAsLastSibling();
+                    im_items[tileIndex].SetNativeSize();
+                    trans_items[tileIndex].transform.SetAsLastSibling();
                     // The slot position is saved before the item flies to the centre, so it can
                     // return there. The jump happens at the centre, where localPosition is zero by
                     // then.
-                    var pos = trans_items[index_obj].localPosition;
-                    trans_items[index_obj].DOScale(1.5f, 0.5f).SetUpdate(true);
-                    trans_items[index_obj].DOLocalMove(Vector3.zero, 0.5f).SetUpdate(true).OnComplete(() => {
-                        trans_items[index_obj].DOLocalJump(trans_items[index_obj].localPosition, 10, 3, 1, false).SetEase(Ease.Linear).SetUpdate(true).OnComplete(() => {
-                                trans_items[index_obj].DOScale(1f, 0.5f).SetUpdate(true);
-                                trans_items[index_obj].DOLocalMove(pos, 0.5f).SetUpdate(true);
+                    var pos = trans_items[tileIndex].localPosition;
+                    trans_items[tileIndex].DOScale(1.5f, 0.5f).SetUpdate(true);
+                    trans_items[tileIndex].DOLocalMove(Vector3.zero, 0.5f).SetUpdate(true).OnComplete(() => {
+                        trans_items[tileIndex].DOLocalJump(trans_items[tileIndex].localPosition, 10, 3, 1, false).SetEase(Ease.Linear).SetUpdate(true).OnComplete(() => {
+                                trans_items[tileIndex].DOScale(1f, 0.5f).SetUpdate(true);
+                                trans_items[tileIndex].DOLocalMove(pos, 0.5f).SetUpdate(true);
                         });
                     });
                     // Boosters add straight to their counters, while coins and gems go through the
                     // change methods tagged "Event".
-                    if (GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Wall)
+                    if (GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Wall)
                     {
-                        GameDataManager.GameData.PlayerWall += GameDataManager.GameData.Festival.Items[index_obj].Count;
+                        GameDataManager.GameData.PlayerWall += GameDataManager.GameData.Festival.Items[tileIndex].Count;
                     }
-                    else if (GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Plate)
+                    else if (GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Plate)
                     {
-                        GameDataManager.GameData.PlayerPush += GameDataManager.GameData.Festival.Items[index_obj].Count;
+                        GameDataManager.GameData.PlayerPush += GameDataManager.GameData.Festival.Items[tileIndex].Count;
                     }
-                    else if (GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Spider)
+                    else if (GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Spider)
                     {
-                        GameDataManager.GameData.PlayerSpider += GameDataManager.GameData.Festival.Items[index_obj].Count;
+                        GameDataManager.GameData.PlayerSpider += GameDataManager.GameData.Festival.Items[tileIndex].Count;
                     }
-                    else if (GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Coin)
+                    else if (GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Coin)
                     {
-                        GameDataManager.Init.CoinChange(GameDataManager.GameData.Festival.Items[index_obj].Count, "Event");
+                        GameDataManager.Init.CoinChange(GameDataManager.GameData.Festival.Items[tileIndex].Count, "Event");
                     }
-                    else if (GameDataManager.GameData.Festival.Items[index_obj].Type == TaskRewardType.Diamond)
+                    else if (GameDataManager.GameData.Festival.Items[tileIndex].Type == TaskRewardType.Diamond)
                     {
-                        GameDataManager.Init.DiamondChange(GameDataManager.GameData.Festival.Items[index_obj].Count, "Event");
+                        GameDataManager.Init.DiamondChange(GameDataManager.GameData.Festival.Items[tileIndex].Count, "Event");
                     }
 
                     // When InitReward reports true, clicks are blocked and all tiles reshuffle
