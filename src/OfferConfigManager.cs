@@ -51,7 +51,7 @@ public class OfferConfigManager : MonoBehaviour
 		get;set;
 	}
 	private OfferScript offerScript;
-	private float dealyShow;
+	private float delayShow;
 	private bool isShow;
 	private TimeSpan span;
 	private string sceneName;
@@ -77,10 +77,10 @@ public class OfferConfigManager : MonoBehaviour
 			sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 			if(sceneName == "GardenScene")
 			{
-				dealyShow+=Time.deltaTime;
-				if(dealyShow>3)
+				delayShow+=Time.deltaTime;
+				if(delayShow>3)
 				{
-					dealyShow = 0;
+					delayShow = 0;
 					ShowOfferPanel();
 					if(GameDataManager.GameData.OfferFirst!=null)
 					{
@@ -147,7 +147,7 @@ public class OfferConfigManager : MonoBehaviour
 		IsGetOffer = false;
 		IsBorkenShow = false;
 		isShow=false;
-		dealyShow = 0;
+		delayShow = 0;
 		LastTime = new string[5];
 		ChangeState(OfferState.LoadConfig);
 	}
@@ -340,12 +340,12 @@ public class OfferConfigManager : MonoBehaviour
 					
 					ChangeState(OfferState.CheckConfig);
 				}
-				catch(Exception saveEx)
+				catch(Exception ex)
 				{
 					LimitItem= null;
 					FirstItem = null;
 					ChangeState(OfferState.Completed);
-					print(saveEx.Message);
+					print(ex.Message);
 				}
 			}
 		}

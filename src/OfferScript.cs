@@ -53,10 +53,10 @@ public class OfferScript : MonoBehaviour {
 		OfferConfigManager.Init.IsShowEffect = false;
 	}
 
-	void Paid(bool secc,bool bonus){
+	void Paid(bool success,bool bonus){
 		// Only a successful purchase counts as getting the offer; the bonus flag is passed through
 		// unchanged.
-		if (secc) {
+		if (success) {
 			OfferConfigManager.Init.GotOffer (bonus);
 		}
 	}
