@@ -13,7 +13,7 @@ public class PackageBoxScript : MonoBehaviour
     {
         // Taps are ignored while timeScale is 0. The hit is matched by object name, so any
         // collider with this box's name counts.
-        if (Time.timeScale > 0 && Input.GetMouseButtonDown(0) && Ray())
+        if (Time.timeScale > 0 && Input.GetMouseButtonDown(0) && IsBoxHit())
         {
             var page = Instantiate(Page);
             // The page goes on top of cvs_UI and the box is destroyed, so each box opens one page.
@@ -23,17 +23,17 @@ public class PackageBoxScript : MonoBehaviour
         }
     }
 
-    private bool Ray()
+    private bool IsBoxHit()
     {
         var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
-        GameObject obj = null;
+        GameObject hitObject = null;
         // Only colliders within 100 units of the camera are tested.
         if (Physics.Raycast(ray, out hit, 100))
         {
-            obj = hit.collider.gameObject;
-            print(obj.name);
-            if (obj.transform.name == transform.name)
+            hitObject = hit.collider.gameObject;
+            print(hitObject.name);
+            if (hitObject.transform.name == transform.name)
             {
                 return true;
             }

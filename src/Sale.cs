@@ -15,15 +15,15 @@ public class Sale : MonoBehaviour
         // The key "Sale" must match the one rescinded in OnDestroy.
         BackKeyManager.Init.ReceiveDelegateArgsFunc("Sale", BackKeyPressed, true);
 
-        Transform transform = base.transform.Find("bg");
-        transform.localPosition = new Vector3(0, 800, 0);
-        transform.DOLocalMoveY(0, 0.5f).SetUpdate(true).SetEase(Ease.OutBack);
+        Transform bg = transform.Find("bg");
+        bg.localPosition = new Vector3(0, 800, 0);
+        bg.DOLocalMoveY(0, 0.5f).SetUpdate(true).SetEase(Ease.OutBack);
     }
 
     bool BackKeyPressed(string key)
     {
-        Transform transform = base.transform.Find("bg");
-        transform.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
+        Transform bg = transform.Find("bg");
+        bg.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
         return false;
     }
 
@@ -55,8 +55,8 @@ public class Sale : MonoBehaviour
                     IAPInterface.Init.Buy("special");
                 }
                 catch { }
-                Transform transform = base.transform.Find("bg");
-                transform.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
+                Transform bg = transform.Find("bg");
+                bg.DOLocalMoveY(-800, 0.5f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() => { Destroy(this.gameObject); });
                 break;
         }
     }

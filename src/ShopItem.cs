@@ -89,24 +89,24 @@ public class ShopItem : MonoBehaviour
                 // the Init call below uses it.
                 if (ModifyCountPanel.Instance == null)
                 {
-                    var ugo = GameObject.Instantiate(ShopScene.Instance.modifyCountPanel);
-                    ugo.transform.SetParent(ShopScene.Instance.transform);
-                    ugo.transform.localPosition = Vector3.zero;
-                    ugo.transform.localScale = Vector3.one;
-                    var ts = ugo.GetComponent<RectTransform>();
-                    ts.offsetMin = new Vector2(0, 0);
-                    ts.offsetMax = new Vector2(0, 0);
+                    var panel = GameObject.Instantiate(ShopScene.Instance.modifyCountPanel);
+                    panel.transform.SetParent(ShopScene.Instance.transform);
+                    panel.transform.localPosition = Vector3.zero;
+                    panel.transform.localScale = Vector3.one;
+                    var panelRect = panel.GetComponent<RectTransform>();
+                    panelRect.offsetMin = new Vector2(0, 0);
+                    panelRect.offsetMax = new Vector2(0, 0);
                 }
                 else
                 {
                     ModifyCountPanel.Instance.SetParent(ShopScene.Instance.transform);
                 }
-                var text = OwnCountText.text;
-                var btxt = Language.LanguageService.Instance.GetFromFile("Common", "BUY");
+                var ownCount = OwnCountText.text;
+                var buyLabel = Language.LanguageService.Instance.GetFromFile("Common", "BUY");
                 // Integer division: 250 diamonds at price 60 allow 4.
                 int maxcount = GameDataManager.GameData.PlayerDiamond / price;
                 // false selects the diamond icon. The count starts at 1 and cannot go below 1.
-                ModifyCountPanel.Instance.Init(text, btxt, price, false, Icon.sprite, maxcount, 1, 1, CompleteProp);
+                ModifyCountPanel.Instance.Init(ownCount, buyLabel, price, false, Icon.sprite, maxcount, 1, 1, CompleteProp);
             }
             else
             {

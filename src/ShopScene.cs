@@ -145,7 +145,7 @@ public class ShopScene : MonoBehaviour
     Text lb_totalgem;
     bool isOffer;
     string userAction;
-    int recordAaction;
+    int tabChangeCount;
     void Start()
     {
         BackKeyManager.Init.ReceiveDelegateArgsFunc("ShopScene", BackKeyPressed, true);
@@ -220,7 +220,7 @@ public class ShopScene : MonoBehaviour
         // The container grows to 260 high and moves to -130, half that height. Items drop 65 to
         // make room while the ad scales open over 0.5 s.
         DiamondTransform.sizeDelta = new Vector2(0, 260);
-        DiamondTransform.transform.localPosition = new Vector3(DiamondTransform.transform.localPosition.x, -130 - 0, 0f);
+        DiamondTransform.transform.localPosition = new Vector3(DiamondTransform.transform.localPosition.x, -130, 0f);
         diamondPageNativeAdScript.mRectTransform.DOScaleY(1, 0.5f).SetUpdate(true);
         diamondnativeshow = true;
         for (int i = 0; i < DiamondShopItems.Count; i++)
@@ -244,7 +244,7 @@ public class ShopScene : MonoBehaviour
     {
         // Coin items drop 86, not the 65 used on the gem page.
         CoinTransform.sizeDelta = new Vector2(0, 260);
-        CoinTransform.transform.localPosition = new Vector3(CoinTransform.transform.localPosition.x, -130 - 0, 0f);
+        CoinTransform.transform.localPosition = new Vector3(CoinTransform.transform.localPosition.x, -130, 0f);
         coinPageNativeAdScript.mRectTransform.DOScaleY(1, 0.5f).SetUpdate(true);
         coinnativeshow = true;
         for (int i = 0; i < CoinShopItems.Count; i++)
@@ -297,8 +297,8 @@ public class ShopScene : MonoBehaviour
     public void ChangeTab()
     {
         // Only the first two tab states are recorded, for example "Gems,Coins,".
-        recordAaction++;
-        if (recordAaction <= 2)
+        tabChangeCount++;
+        if (tabChangeCount <= 2)
         {
             userAction += VB.Init.MallType + ",";
         }
@@ -397,8 +397,8 @@ public class ShopScene : MonoBehaviour
 
     public void SendNotice(int count, string _name)
     {
-        MessagePanel m = Instantiate(msgPanel);
-        m.transform.SetParent(transform);
+        MessagePanel panel = Instantiate(msgPanel);
+        panel.transform.SetParent(transform);
         string content = string.Empty, action = string.Empty;
         Action complete = null;
         // An empty name means the player lacks gems. The panel's action then switches to the gem
@@ -420,7 +420,7 @@ public class ShopScene : MonoBehaviour
             action = Language.LanguageService.Instance.GetFromFile("Common", "OK");
         }
 
-        m.Init(content, action, complete);
+        panel.Init(content, action, complete);
 
     }
     /// <summary>
@@ -428,8 +428,8 @@ public class ShopScene : MonoBehaviour
     /// </summary>
     public void Confirm(string item, int diamond, int itemCount, Action callback)
     {
-        MessagePanel m = Instantiate(msgPanel);
-        m.transform.SetParent(transform);
+        MessagePanel panel = Instantiate(msgPanel);
+        panel.transform.SetParent(transform);
         string content = Language.LanguageService.Instance.GetFromFile("Common", "Shop.Confirm");
         string action = Language.LanguageService.Instance.GetFromFile("Common", "OK");
         string name = Language.LanguageService.Instance.GetFromFile("Common", item);
@@ -438,7 +438,7 @@ public class ShopScene : MonoBehaviour
         content = string.Format(content, diamond, itemCount, name);
         // The purchase callback becomes the panel's action, so nothing is charged until the player
         // acts on the panel.
-        m.Init(content, action, callback);
+        panel.Init(content, action, callback);
     }
 
 
@@ -490,8 +490,8 @@ public class ShopScene : MonoBehaviour
             case 4:
                 // The add and minus buttons share one index and are told apart by the name of the
                 // selected GameObject.
-                string reduce = EventSystem.current.currentSelectedGameObject.name;
-                if (reduce == "btn_add")//加一个石头道具
+                string wallButton = EventSystem.current.currentSelectedGameObject.name;
+                if (wallButton == "btn_add")//加一个石头道具
                 {
                     wall_count++;
                     // An add that would cost more than the gems held is rolled back. With price 20
@@ -501,7 +501,7 @@ public class ShopScene : MonoBehaviour
                         wall_count--;
                     }
                 }
-                else if (reduce == "btn_reduce")//减一个石头道具
+                else if (wallButton == "btn_reduce")//减一个石头道具
                 {
                     // Minus never takes the count below 1.
                     if (wall_count > 1)
@@ -513,8 +513,8 @@ public class ShopScene : MonoBehaviour
                 lb_wall_price.text = wall_total.ToString();
                 break;
             case 5:
-                string remind = EventSystem.current.currentSelectedGameObject.name;
-                if (remind == "btn_add")//加一个推动道具
+                string pushButton = EventSystem.current.currentSelectedGameObject.name;
+                if (pushButton == "btn_add")//加一个推动道具
                 {
                     push_count++;
                     if (GameDataManager.GameData.PlayerDiamond < push_total)
@@ -522,7 +522,7 @@ public class ShopScene : MonoBehaviour
                         push_count--;
                     }
                 }
-                else if (remind == "btn_reduce")//减一个推动道具
+                else if (pushButton == "btn_reduce")//减一个推动道具
                 {
                     if (push_count > 1)
                     {
@@ -533,8 +533,8 @@ public class ShopScene : MonoBehaviour
                 lb_push_price.text = push_total.ToString();
                 break;
             case 6:
-                string link = EventSystem.current.currentSelectedGameObject.name;
-                if (link == "btn_add")//加一个蜘网道具
+                string spiderButton = EventSystem.current.currentSelectedGameObject.name;
+                if (spiderButton == "btn_add")//加一个蜘网道具
                 {
                     spider_count++;
                     if (GameDataManager.GameData.PlayerDiamond < spider_total)
@@ -542,7 +542,7 @@ public class ShopScene : MonoBehaviour
                         spider_count--;
                     }
                 }
-                else if (link == "btn_reduce")//减一个蜘蛛道具
+                else if (spiderButton == "btn_reduce")//减一个蜘蛛道具
                 {
                     if (spider_count > 1)
                     {
@@ -553,8 +553,8 @@ public class ShopScene : MonoBehaviour
                 lb_spider_price.text = spider_total.ToString();
                 break;
             case 7:
-                string btn0 = EventSystem.current.currentSelectedGameObject.name;
-                if (btn0 == "btn_buy0")
+                string buyButton = EventSystem.current.currentSelectedGameObject.name;
+                if (buyButton == "btn_buy0")
                 {
                     // The gem check here uses one unit's price, while the charge uses the total
                     // for the whole count.
@@ -575,7 +575,7 @@ public class ShopScene : MonoBehaviour
                         SendNotice(wall_total - GameDataManager.GameData.PlayerDiamond, string.Empty);
                     }
                 }
-                else if (btn0 == "btn_buy1")
+                else if (buyButton == "btn_buy1")
                 {
                     if (GameDataManager.GameData.PlayerDiamond >= push_price)
                     {
@@ -593,7 +593,7 @@ public class ShopScene : MonoBehaviour
                         SendNotice(push_total - GameDataManager.GameData.PlayerDiamond, string.Empty);
                     }
                 }
-                else if (btn0 == "btn_buy2")
+                else if (buyButton == "btn_buy2")
                 {
                     if (GameDataManager.GameData.PlayerDiamond >= spider_price)
                     {
