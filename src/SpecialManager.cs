@@ -21,7 +21,7 @@ public class SpecialManager
 
     public List<string> FavoNote = new List<string>();
     private int FavoCounter = 0;
-    private MachineType mt;
+    private MachineType loadedMachine;
 
     private int interval_letter;
     private int offset_letter;
@@ -76,12 +76,12 @@ public class SpecialManager
 
     /// <summary>
     /// Only the first machine index + 1 exp coins count toward the sum, so each machine index
-    /// unlocks one more coin. For example, machine index 1 sums items 0 and 1. mt is stored so
+    /// unlocks one more coin. For example, machine index 1 sums items 0 and 1. loadedMachine is stored so
     /// PutIn can reload when the machine changes.
     /// </summary>
     private void LoadExpCoinConfig()
     {
-        mt = VB.Init.CurrentMachine;
+        loadedMachine = VB.Init.CurrentMachine;
         var machineType = (int)VB.Init.CurrentMachine;
 
         //===經驗幣初始化==============================================================
@@ -189,7 +189,7 @@ public class SpecialManager
 
     GoalItem goalItem;
     string[] needs;
-    string temp;
+    string needCloneName;
     GameObject go_need;
     bool isnull;
     int checkCoinTime;
@@ -198,7 +198,7 @@ public class SpecialManager
     {
         if (!initialize)
             LoadConfig();
-        else if (mt != VB.Init.CurrentMachine)
+        else if (loadedMachine != VB.Init.CurrentMachine)
             LoadExpCoinConfig();
 
         ItemProperty item;
@@ -227,8 +227,8 @@ public class SpecialManager
                 {
                     // Unity names spawned instances "<name>(Clone)". Only when none of the needed
                     // items is in the scene is the first need dropped.
-                    temp = needs[a] + "(Clone)";
-                    go_need = GameObject.Find(temp);
+                    needCloneName = needs[a] + "(Clone)";
+                    go_need = GameObject.Find(needCloneName);
                     if( go_need != null)
                     {
                         isnull = false;
@@ -249,19 +249,19 @@ public class SpecialManager
                     }
                     else
                     {
-                        Item temp_item = XmlConfigManager.Init.GetItem<Item>(needs[0], 0);
+                        Item needItem = XmlConfigManager.Init.GetItem<Item>(needs[0], 0);
 
-                        var resultx = new ItemProperty
+                        var needCoin = new ItemProperty
                         {
-                            Name = temp_item.Name,
-                            exp = temp_item.exp,
-                            value = temp_item.value,
-                            Effect = temp_item.effect,
+                            Name = needItem.Name,
+                            exp = needItem.exp,
+                            value = needItem.value,
+                            Effect = needItem.effect,
                             Group = ItemGroup.Coin,
-                            Cate = temp_item.cate
+                            Cate = needItem.cate
                         };
                         if (callback != null)
-                            callback(resultx, pos, 0.2f);
+                            callback(needCoin, pos, 0.2f);
                     }
                 }
             }
@@ -347,49 +347,47 @@ public class SpecialManager
             }
             // RequireItems keys are favo Ids. Each Id enters the pool once, however many skills
             // need it.
-            foreach (var x in skillDetial.LevelList[nowLv].RequireItems.Keys)
+            foreach (var favoId in skillDetial.LevelList[nowLv].RequireItems.Keys)
             {
-                if (!necessaryList.Contains(x))
-                    necessaryList.Add(x);
+                if (!necessaryList.Contains(favoId))
+                    necessaryList.Add(favoId);
             }
         }
 
         //機率表
-        Dictionary<int, int> dict = new Dictionary<int, int>();
+        Dictionary<int, int> favoProbs = new Dictionary<int, int>();
         for (int k = 0; k < XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems.Count; k++)
         {
-            var favi = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems[k];
+            var favItem = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems[k];
 
             // Keys are list indices, not Ids, so the winner indexes NewFavItems directly.
-            if(necessaryList.Contains(favi.Id))
-                dict[k] = favi.Prob;
+            if(necessaryList.Contains(favItem.Id))
+                favoProbs[k] = favItem.Prob;
         }
 
         //match掉落的愛玩子
-        int check_sum = UnityEngine.Random.Range(0, dict.Values.Sum());
+        int roll = UnityEngine.Random.Range(0, favoProbs.Values.Sum());
         // Weighted walk. Probs 5, 3, 2 give a draw in 0..9, and a draw of 6 leaves 1 and then -2,
         // so the second item is chosen. With an empty pool the draw is 0, nothing matches, and
         // NewFavItems[0] is returned.
-        int check_favo = 0;
-        foreach (var item in dict)
+        int favoIndex = 0;
+        foreach (var item in favoProbs)
         {
-            check_sum -= item.Value;
-            if (check_sum < 0)
+            roll -= item.Value;
+            if (roll < 0)
             {
-                check_favo = item.Key;
+                favoIndex = item.Key;
                 break;
             }
         }
 
-        var result = new ItemProperty
+        return new ItemProperty
         {
-            Name = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems[check_favo].Name,
+            Name = XmlConfigManager.Init._XmlConfig.NewFavItemList.NewFavItems[favoIndex].Name,
             exp = 0,
             value = 0,
             Group = ItemGroup.Favo
         };
-
-        return result;
     }
 
     private ItemProperty RamdomExpCoin()
@@ -408,7 +406,7 @@ public class SpecialManager
                 break;
             }
         }
-        var result = new ItemProperty
+        return new ItemProperty
         {
             Name = prizeItem.Name,
             exp = prizeItem.exp,
@@ -417,7 +415,6 @@ public class SpecialManager
             Group = ItemGroup.Coin,
             Cate = prizeItem.cate
         };
-        return result;
     }
     public ItemProperty RandomSpecialCoin(SpecialEffect type)
     {
@@ -481,7 +478,7 @@ public class SpecialManager
             }
         }
         
-        var result = new ItemProperty
+        return new ItemProperty
         {
             Name = prizeItem.Name,
             exp = prizeItem.exp,
@@ -490,7 +487,6 @@ public class SpecialManager
             Group = ItemGroup.Coin,
             Cate = prizeItem.cate
         };
-        return result;
     }
     
 }
