@@ -30,21 +30,21 @@ public class ChooseDataScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Transform t = this.transform.Find ("mask");
+		Transform mask = this.transform.Find ("mask");
 		this.comfrim = this.transform.Find ("comfrim");
 		this.comfrim.gameObject.SetActive (false);
 
-		this.lb_title = t.Find ("title");
+		this.lb_title = mask.Find ("title");
 		this.lb_title.localPosition = new Vector3 (0f, 450f, 0f);
 		this.lb_title.DOLocalMoveY (310, 0.4f).SetUpdate (true);
-		this.web = t.Find ("web");
+		this.web = mask.Find ("web");
 		this.web.localPosition = new Vector3 (0f, 550f, 0f);
 		this.web.DOLocalMoveY (140, 0.3f).SetUpdate (true);
-		this.local = t.Find ("local");
+		this.local = mask.Find ("local");
 		this.local.localPosition = new Vector3 (0f, -550f, 0f);
 		this.local.DOLocalMoveY (-140, 0.3f).SetUpdate (true);
 
-		this.lb_websavetime = t.Find ("web/time").GetComponent<Text> ();
+		this.lb_websavetime = mask.Find ("web/time").GetComponent<Text> ();
 		this.lb_websavetime.text = LanguageService.Instance.GetFromFile ("UI", "FB.Web1", string.Empty, WebTime);
 		this.web_level = web.Find ("Image/Level/level").GetComponent<Text> ();
 		this.web_percent = web.Find ("Image/Level/percent").GetComponent<Text> ();

@@ -12,9 +12,9 @@ public class FBLoginReward : MonoBehaviour
         // Resets position and scale and sets zero offsets so the popup stretches over its parent.
         transform.localPosition = Vector3.zero;
         transform.localScale = Vector3.one;
-        var Rtr = GetComponent<RectTransform>();
-        Rtr.offsetMin = new Vector2(0 , 0);
-        Rtr.offsetMax = new Vector2(0 , 0);
+        var rect = GetComponent<RectTransform>();
+        rect.offsetMin = new Vector2(0 , 0);
+        rect.offsetMax = new Vector2(0 , 0);
         bg = transform.Find("bg");
         // The panel starts 550 units up and slides in. SetUpdate(true) lets it animate while time
         // scale is zero.

@@ -197,26 +197,26 @@ public class FacebookScene : MonoBehaviour {
 					break;
 				}
 			}else{
-				Transform item_ = (Transform)(Instantiate(FirendItem));
-				item_.SetParent(container);
-				item_.localScale = Vector3.one;
+				Transform friendRow = Instantiate(FirendItem);
+				friendRow.SetParent(container);
+				friendRow.localScale = Vector3.one;
 				
-				RectTransform rt = item_.GetComponent<RectTransform>();
+				RectTransform rt = friendRow.GetComponent<RectTransform>();
 				// The rows stack 90 units apart below item_me. For example, p=1 gives y=-110 and
 				// p=2 gives y=-200.
 				rt.anchoredPosition = new Vector3(0,-p*90-20);
 				
-				Image avatorImage = item_.Find("head").GetComponent<Image>();
+				Image avatorImage = friendRow.Find("head").GetComponent<Image>();
 				if(item.Value.Pic != null)
 					avatorImage.sprite = GameHelper.Init.CreateSprite(item.Value.Pic);
 				
-				Text userNameText = item_.Find("name").GetComponent<Text>();
+				Text userNameText = friendRow.Find("name").GetComponent<Text>();
 				userNameText.text = item.Value.Name;
 				
-				Text scoreText = item_.Find("achieve").GetComponent<Text>();
+				Text scoreText = friendRow.Find("achieve").GetComponent<Text>();
 				scoreText.text = GetDailyCoinsStr(item.Value.Score,scoreText);
 
-                Image medal = item_.Find("medal").GetComponent<Image>();
+                Image medal = friendRow.Find("medal").GetComponent<Image>();
 				Text no = medal.transform.Find("no").GetComponent<Text>();
 				no.gameObject.SetActive(false);
 
@@ -266,8 +266,8 @@ public class FacebookScene : MonoBehaviour {
 	IEnumerator delayShowReward(){
 		// Real seconds are used so the delay also elapses while the game is paused.
 		yield return StartCoroutine (GameHelper.Init.WaitForRealSeconds(1f));
-		Transform trans = (Transform)(Instantiate(FbLoginReward));
-		trans.SetParent(transform);
+		Transform reward = Instantiate(FbLoginReward);
+		reward.SetParent(transform);
 	}
 
 	string GetDailyCoinsStr(int coins,Text txt){

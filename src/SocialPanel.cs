@@ -8,8 +8,8 @@ public class SocialPanel : MonoBehaviour
 
     private void OnEnable()
     {
-        var t = transform.Find("panel/bg/content").GetComponent<Text>();
-        t.text = LanguageService.Instance.GetFromFile("UI", "FB.Rename", string.Empty, Name);
+        var content = transform.Find("panel/bg/content").GetComponent<Text>();
+        content.text = LanguageService.Instance.GetFromFile("UI", "FB.Rename", string.Empty, Name);
         // Registered under a fixed key each time the panel is shown, which OnClick(0) and OnDisable rescind.
         BackKeyManager.Init.ReceiveDelegateArgsFunc("SocialPanel", BackKeyPressed);
     }
