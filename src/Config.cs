@@ -37,9 +37,9 @@ public static class Config
     /// read only the int S fields.
     /// </summary>
     public static int ScreenWidthS = ScreenWidth;
-    public static float ScreenWidthR = 480f;
+    public static float ScreenWidthR = ScreenWidth;
     public static int ScreenHeightS = ScreenHeight;
-    public static float ScreenHeightR = 800f;
+    public static float ScreenHeightR = ScreenHeight;
     public static readonly UnityEngine.Vector2 ScreenCenter = new UnityEngine.Vector2(240, 400);
 
     // Sun distribute coin random from args

@@ -568,9 +568,9 @@ public class GameData {
         this.LevelReward.Reward = config.LevelUpBonus[(int)this.LevelReward.Type];
 
         this.PlayerAchieve = new PlayerAchieve() {
-            AchieveCurrentCount = new float[22],
-            IsGetReward = new bool[22],
-            AchieveLevels = new int[22],
+            AchieveCurrentCount = new float[Config.AchieveCount],
+            IsGetReward = new bool[Config.AchieveCount],
+            AchieveLevels = new int[Config.AchieveCount],
         };
 
         this.PlayerWall = config.SetUpPropsCount[0];

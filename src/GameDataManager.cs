@@ -78,9 +78,9 @@ public class GameDataManager : MonoBehaviour
 		{
 			GameData.PlayerAchieve = new PlayerAchieve
 			{
-				AchieveCurrentCount = new float[22],
-				IsGetReward = new bool[22],
-				AchieveLevels = new int[22]
+				AchieveCurrentCount = new float[Config.AchieveCount],
+				IsGetReward = new bool[Config.AchieveCount],
+				AchieveLevels = new int[Config.AchieveCount]
 			};
 			GameData.PlayerAchieve.AchieveCurrentCount[0] = GameData.PlayerLevel;
 			GameData.PlayerAchieve.AchieveCurrentCount[7] = GameData.PlayerCoins;
