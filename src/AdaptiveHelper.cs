@@ -34,11 +34,11 @@ public class AdaptiveHelper : MonoBehaviour {
             Config.ScreenWidthS = Screen.width;
             Config.ScreenHeightS = Screen.height;
             //根据宽高比判断是少走任务1还是少走任务二
-            if (Config.CurrentAspect == 0.6f)
+            if (Config.CurrentAspect == Config.NormalAspect)
             {
                 Config.SizeType = SizeType.None;
             }
-            else if (Config.CurrentAspect > 0.6f)
+            else if (Config.CurrentAspect > Config.NormalAspect)
             {
                 Config.SizeType = SizeType.CalcWidth;
             }

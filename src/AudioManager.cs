@@ -174,12 +174,12 @@ public class AudioManager : MonoBehaviour {
     /// </summary>
     public IEnumerator PlayShot(AudioClip _clip, int count)
     {
-        int var = 0;
-        while (var < count)
+        int played = 0;
+        while (played < count)
         {
             PlayOneShot(_clip);
             yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(_clip.length));
-            var += 1;
+            played += 1;
         }
     }
 

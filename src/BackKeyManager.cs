@@ -97,11 +97,11 @@ public class BackKeyManager : MonoBehaviour
 
     public void SetTimeScale()
     {
-        var count = Stack.Count - 1;
+        var top = Stack.Count - 1;
         // Runs at most once because of the break, so it acts as a check for a non-empty stack.
-        while (count >= 0)
+        while (top >= 0)
         {
-            Time.timeScale = Stack[count].TimeScale;
+            Time.timeScale = Stack[top].TimeScale;
             break;
         }
     }

@@ -17,15 +17,15 @@ public class CameraRatio : MonoBehaviour
 
         float height = Screen.height;
 
-        // fet is the height a 480x800 layout needs at this width. On a screen at least that tall,
-        // both axes shrink by fet/height; for example, 1080x2400 gives 0.75.
-        float fet = width / fixed_Width * fixed_Height;
-        if (fet <= height)
+        // fittedHeight is the height a 480x800 layout needs at this width. On a screen at least
+        // that tall, both axes shrink by fittedHeight/height; for example, 1080x2400 gives 0.75.
+        float fittedHeight = width / fixed_Width * fixed_Height;
+        if (fittedHeight <= height)
         {
             Camera tpCamera = gameObject.GetComponent<Camera>();
             Matrix4x4 m = tpCamera.projectionMatrix;
             m.m00 *= fixed_Height / height * width / fixed_Width;
-            m.m11 *= fet / height;
+            m.m11 *= fittedHeight / height;
             tpCamera.projectionMatrix = m;
         }
     }

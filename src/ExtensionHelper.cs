@@ -138,16 +138,16 @@ public class ExtensionHelper {
         {
             // The flag is set when a non-null element is found, so true is returned only when
             // every element is null. A null or empty list returns false.
-            bool isAllNull = false;
+            bool hasNonNull = false;
             foreach (var e in iList)
             {
                 if (IsNotNull(e))
                 {
-                    isAllNull = true;
+                    hasNonNull = true;
                     break;
                 }
             }
-            if (!isAllNull)
+            if (!hasNonNull)
             {
                 return true;
             }
