@@ -48,15 +48,15 @@ public class InitCoin : MonoBehaviour
         
         if (isFirst)
         {
-            for (int y = 0; y < 6; y++)
+            for (int column = 0; column < 6; column++)
             {
-                for (int z = 0; z < 5; z++)
+                for (int row = 0; row < 5; row++)
                 {
                     // A 6 by 5 grid: x from -27.5 to 27.5 and z from -5 to -49 in steps of 11.
-                    // Garden's y=2, z=4 slot is (-5.5, 1.5, -49), the same spot the reload path
+                    // Garden's column 2, row 4 slot is (-5.5, 1.5, -49), the same spot the reload path
                     // uses for the spider.
-                    Vector3 pos = new Vector3(-27.5f + y*11, 1.5f, -5 - z*11);
-                    if (z == 4 && y == 2 && VB.Init.CurrentMachine ==MachineType.Garden)
+                    Vector3 pos = new Vector3(-27.5f + column*11, 1.5f, -5 - row*11);
+                    if (row == 4 && column == 2 && VB.Init.CurrentMachine ==MachineType.Garden)
                     {
                         go_Guide =CreatCoin("Coin_Spider", pos, Quaternion.Euler(0, 0, 0));
                         checkArrow = true;
@@ -70,15 +70,15 @@ public class InitCoin : MonoBehaviour
 
             // Five more coins at z 6 (x from -22 to 22), then four at z 17 (x from -16.5 to 16.5),
             // giving 39 starting slots.
-            for (int begin = 0; begin < 5; begin++)
+            for (int column = 0; column < 5; column++)
             {
-                Vector3 pos = new Vector3(-22 + begin*11f, 1.5f, 6);
+                Vector3 pos = new Vector3(-22 + column*11f, 1.5f, 6);
                 AddInitialCoins(pos);
             }
 
-            for (int e = 0; e < 4; e++)
+            for (int column = 0; column < 4; column++)
             {
-                Vector3 pos = new Vector3(-16.5f + e*11f, 1.5f, 17);
+                Vector3 pos = new Vector3(-16.5f + column*11f, 1.5f, 17);
                 AddInitialCoins(pos);
             }
         }
@@ -165,7 +165,7 @@ public class InitCoin : MonoBehaviour
             DailyQuest quest = GameDataManager.GameData.DailyQuestPro;
             if (quest != null)
             {
-                int Count = 0;
+                int givenCount = 0;
                 // The first entry that is not both completed and checked sends 3 and stops. A
                 // checked but unpaid entry sends 2. Only when every entry is completed, checked
                 // and given is 4 sent. An empty list sends nothing.
@@ -180,8 +180,8 @@ public class InitCoin : MonoBehaviour
                     else if (quest.DailyReward[i].IsCompeted && quest.DailyReward[i].IsChecked &&
                              quest.DailyReward[i].IsGiven)
                     {
-                        Count++;
-                        if (Count == quest.DailyReward.Count)
+                        givenCount++;
+                        if (givenCount == quest.DailyReward.Count)
                         {
                             SendMessage("BaseClick", 4);
                         }
@@ -406,32 +406,32 @@ public class InitCoin : MonoBehaviour
             return;
         }
         // The "(Clone)" suffix is stripped so saved names map back to prefab paths.
-        string CoinName = value.name.Replace("(Clone)", string.Empty);
+        string coinName = value.name.Replace("(Clone)", string.Empty);
         
         // 添加特殊道具
-        if (CoinName.Contains("Favo"))
+        if (coinName.Contains("Favo"))
         {
             // A Favo saved above z 35 is dropped again through AddFavo at DefaultPutPos instead of
             // being placed where it was saved, so it obeys the lock and may be queued.
             if (value.position.z > 35f)
             {
                 ItemProperty prop = new ItemProperty();
-                prop.Name = CoinName;
+                prop.Name = coinName;
                 prop.Effect = SpecialEffect.NULL;
                 prop.Group = ItemGroup.Favo;
                 AddFavo(prop, DefaultPutPos, 0, false);
             }
             else
             {
-                var go = Resources.Load<GameObject>(string.Format("Prefabs/Favo/{0}", CoinName));
-                if (go != null)
+                var prefab = Resources.Load<GameObject>(string.Format("Prefabs/Favo/{0}", coinName));
+                if (prefab != null)
                 {
-                    GameObject instance = Instantiate(go, value.position, value.rotation) as GameObject;
+                    GameObject instance = Instantiate(prefab, value.position, value.rotation) as GameObject;
                     AddList(instance);
                 }
             }
         }
-        else if(!string.IsNullOrEmpty(FestivalConfigManager.Init.FestName)&&CoinName.Contains(FestivalConfigManager.Init.FestName)){
+        else if(!string.IsNullOrEmpty(FestivalConfigManager.Init.FestName)&&coinName.Contains(FestivalConfigManager.Init.FestName)){
             if (FestivalConfigManager.Init.IsGetAsset)
             {
                 GameObject instance = (GameObject) Instantiate(FestivalConfigManager.Init.Assets[FestivalConfigManager.Init.FestName], value.position, value.rotation);
@@ -446,12 +446,12 @@ public class InitCoin : MonoBehaviour
         }
         else
         {
-            GameObject instance = CreatCoin(CoinName, value.position, value.rotation);
+            GameObject instance = CreatCoin(coinName, value.position, value.rotation);
             if (instance == null)
             {
                 return;
             }
-            if (CoinName == "Bomb")
+            if (coinName == "Bomb")
             {
                 int bombTime = XmlConfigManager.Init._XmlConfig.Common.BombTime;
                 int parsedTime;
@@ -539,17 +539,17 @@ public class InitCoin : MonoBehaviour
         }
         // Every AddCoins drop is lowered by 15 on Y.
         pos = pos + new Vector3(0,-15,0);
-        Quaternion qua = Quaternion.identity;
+        Quaternion rotation = Quaternion.identity;
         if (item.Name.Contains("Coin_Big"))
         {
-            qua = Quaternion.Euler(new Vector3(90, 0, 0));
+            rotation = Quaternion.Euler(new Vector3(90, 0, 0));
         }
         else if (item.Name.Contains("Coin_Box"))
         {
-            qua = Quaternion.Euler(new Vector3(270, 180, 0));
+            rotation = Quaternion.Euler(new Vector3(270, 180, 0));
         }
 
-        CreatCoin(item.Name, pos, qua);
+        CreatCoin(item.Name, pos, rotation);
         
         
     }
@@ -562,7 +562,7 @@ public class InitCoin : MonoBehaviour
 
     public void AddFavoNoBoyQuik(ItemProperty item, Vector3 pos = new Vector3())
     {
-        var go = Resources.Load<GameObject>(string.Format("Prefabs/Favo/{0}", item.Name));
+        var prefab = Resources.Load<GameObject>(string.Format("Prefabs/Favo/{0}", item.Name));
         // The default argument equals zero, so omitting pos scatters the drop around
         // DefaultPutPos.
         if (pos == new Vector3())
@@ -570,9 +570,9 @@ public class InitCoin : MonoBehaviour
             pos = new Vector3(Random.Range(DefaultPutPos.x - 15, DefaultPutPos.x + 15),
                 Random.Range(DefaultPutPos.y, DefaultPutPos.y + 10), Random.Range(DefaultPutPos.z - 20, DefaultPutPos.z));
         }
-        if (go != null)
+        if (prefab != null)
         {
-            GameObject instance = Instantiate(go, pos, Quaternion.identity) as GameObject;
+            GameObject instance = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
             instance.transform.localRotation = Quaternion.Euler(new Vector3(270, 180, 0));
             // During guide steps 2 to 4 the new Favo becomes the arrow target. Its "(Clone)" name
             // is saved so that GameObject.Find in CheckGuide3 can locate it after a reload.
@@ -629,10 +629,10 @@ public class InitCoin : MonoBehaviour
             pos = new Vector3(Random.Range(pos.x - 15, pos.x + 15), Random.Range(pos.y, pos.y + 10),
                 Random.Range(pos.z - 20, pos.z));
         }
-        var go = Resources.Load<GameObject>(string.Format("Prefabs/Favo/{0}", item.Name));
-        if (go != null)
+        var prefab = Resources.Load<GameObject>(string.Format("Prefabs/Favo/{0}", item.Name));
+        if (prefab != null)
         {
-            GameObject instance = Instantiate(go, pos, Quaternion.identity) as GameObject;
+            GameObject instance = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
             
             // Favo_tuoxie needs its own rest rotation. Every other Favo uses (270,180,0).
             if (item.Name.Contains("Favo_tuoxie"))
@@ -683,31 +683,31 @@ public class InitCoin : MonoBehaviour
         return CreatCoin(name, pos, Quaternion.identity);
     }
 
-    GameObject CreatCoin(string name, Vector3 pos, Quaternion qua)
+    GameObject CreatCoin(string name, Vector3 pos, Quaternion rotation)
     {
-        GameObject go = Resources.Load<GameObject>(modelPath + name);
-        if (go == null)
+        GameObject prefab = Resources.Load<GameObject>(modelPath + name);
+        if (prefab == null)
         {
             return null;
         }
-        return CreatCoin(go, pos, qua);
+        return CreatCoin(prefab, pos, rotation);
     }
 
-    GameObject CreatCoin(GameObject tf, Vector3 pos, Quaternion qua)
+    GameObject CreatCoin(GameObject prefab, Vector3 pos, Quaternion rotation)
     {
         // Identity means "no rotation given" and is replaced by a random tilt of 1.5 to 2 degrees
         // per axis, so a caller can never get an exact identity rotation.
-        if (qua == Quaternion.identity)
+        if (rotation == Quaternion.identity)
         {
-            qua = Quaternion.Euler(new Vector3(Random.Range(1.5f, 2), Random.Range(1.5f, 2), Random.Range(1.5f, 2)));
+            rotation = Quaternion.Euler(new Vector3(Random.Range(1.5f, 2), Random.Range(1.5f, 2), Random.Range(1.5f, 2)));
         }
         // Spawn height is scaled by the prefab's own Y scale, so a Y of 1.5 with scale 2 spawns at
         // 3. Every spawn also gets a starting downward velocity of 30.
-        GameObject go = Instantiate(tf, new Vector3(pos.x, pos.y * tf.transform.localScale.y, pos.z), qua) as GameObject;
+        GameObject go = Instantiate(prefab, new Vector3(pos.x, pos.y * prefab.transform.localScale.y, pos.z), rotation) as GameObject;
         go.GetComponent<Rigidbody>().velocity = new Vector3(0, -30f, 0f);
         // Only prefabs whose name contains Coin_Def count toward PutInCoins; specials and big
         // coins do not.
-        if (tf.name.Contains(coin_def_name))
+        if (prefab.name.Contains(coin_def_name))
         {
             VB.Init.PutInCoins += 1;
         }

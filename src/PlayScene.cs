@@ -131,11 +131,11 @@ public abstract class PlayScene : MonoBehaviour
         // null, and CheckFestival skips its work.
         if (FestivalConfigManager.Init.IsGetAsset)
         {
-            Image im1 = btn_Festival.GetComponent<Image>();
-            im1.sprite = GameHelper.Init.CreateSprite(FestivalConfigManager.Init.Assets["btn_festival_icon"]);
+            Image festivalIcon = btn_Festival.GetComponent<Image>();
+            festivalIcon.sprite = GameHelper.Init.CreateSprite(FestivalConfigManager.Init.Assets["btn_festival_icon"]);
             btn_Festival.SetActive(true);
-            im1.SetNativeSize();
-            im1.transform.localScale = Vector3.one * 0.8f;
+            festivalIcon.SetNativeSize();
+            festivalIcon.transform.localScale = Vector3.one * 0.8f;
             lb_Festival = btn_Festival.transform.Find("im_count/lb_count").GetComponent<Text>();
         }
         else
@@ -544,16 +544,14 @@ public abstract class PlayScene : MonoBehaviour
                                     VB.Init.PlayerAssetChange("Task", dq.DailyReward[i].Reward, AssetType.Diamond);
                                     break;
                             }
-                            GoalEffectBase go = Instantiate<GoalEffectBase>(GoalEffect);
-                            go.transform.SetParent(go_CoinEffect);
+                            GoalEffectBase effect = Instantiate<GoalEffectBase>(GoalEffect);
+                            effect.transform.SetParent(go_CoinEffect);
                             // The effect starts 70 units to the right of the daily quest button.
-                            go.transform.localPosition = dq_mask.parent.localPosition + new Vector3(70, 0, 0);
-                            go.transform.localScale = Vector3.one;
-                            // Relies on LevelRewardType numbering: Coin maps to value 0 and
-                            // Diamond to 1.
-                            go.RewardType = (LevelRewardType)(dq.DailyReward[i].RewardType == TaskRewardType.Coin ? 0 : 1);
-                            go.Count = dq.DailyReward[i].Reward;
-                            go.Key = "Task";
+                            effect.transform.localPosition = dq_mask.parent.localPosition + new Vector3(70, 0, 0);
+                            effect.transform.localScale = Vector3.one;
+                            effect.RewardType = dq.DailyReward[i].RewardType == TaskRewardType.Coin ? LevelRewardType.Coin : LevelRewardType.Diamond;
+                            effect.Count = dq.DailyReward[i].Reward;
+                            effect.Key = "Task";
                         }
                         else
                         {
@@ -658,21 +656,21 @@ public abstract class PlayScene : MonoBehaviour
             isCheckGift = false;
         }
     }
-    IEnumerator GiftEffect(GameObject _go)
+    IEnumerator GiftEffect(GameObject gift)
     {
         yield return new WaitForSeconds(1.2f);
-        Animator am = _go.GetComponent<Animator>();
+        Animator am = gift.GetComponent<Animator>();
         if (am != null)
         {
             am.SetTrigger("IsMiss");
         }
-        Transform go_Coin = _go.transform.parent.parent.Find("go_Coin");
+        Transform go_Coin = gift.transform.parent.parent.Find("go_Coin");
         Vector3[] path = new Vector3[] {
-            _go.transform.localPosition,
-            new Vector3((_go.transform.localPosition.x - go_Coin.localPosition.x)/5 + go_Coin.localPosition.x, go_Coin.localPosition.y + 80, 0),
+            gift.transform.localPosition,
+            new Vector3((gift.transform.localPosition.x - go_Coin.localPosition.x)/5 + go_Coin.localPosition.x, go_Coin.localPosition.y + 80, 0),
             go_Coin.localPosition
         };
-        _go.transform.DOLocalPath(path, 1, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.OutQuart);
+        gift.transform.DOLocalPath(path, 1, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.OutQuart);
         AudioManager.Init.PlayOneShot(Resources.Load<AudioClip>("Audios/coin_into_pot"));
         yield return new WaitForSeconds(1.1f);
         // Reads the gift total at payout time, 2.3 s after the start.
@@ -681,32 +679,32 @@ public abstract class PlayScene : MonoBehaviour
         GameDataManager.GameData.PlayerRunGift = 0;
     }
 
-    public void CollectSlotCount(int count, GameObject Trail)
+    public void CollectSlotCount(int count, GameObject trailPrefab)
     {
-        GameObject temp = Instantiate(Trail);
+        GameObject trail = Instantiate(trailPrefab);
         // The trail flies to a fixed world position in 1 s, and the count rises only when it
         // lands.
-        temp.transform.DOMove(new Vector3(1.5f, 15.7f, 52.9f), 1f).OnComplete(() =>
+        trail.transform.DOMove(new Vector3(1.5f, 15.7f, 52.9f), 1f).OnComplete(() =>
         {
             GameDataManager.GameData.SlotCount += 1;
             // Keeps SlotCount within 0 to 10; at 10, another trail leaves it at 10.
             GameDataManager.GameData.SlotCount = Mathf.Clamp(GameDataManager.GameData.SlotCount, 0, 10);
             if (NewModelSlot.Instance != null)
                 NewModelSlot.Instance.ShowLight();
-            Destroy(temp);
+            Destroy(trail);
         });
     }
 
     public IEnumerator ProductGoalEffect(GoalItem goalitem, int index, int counter)
     {
         yield return new WaitForSeconds(1 + index * 0.5f);
-        GoalEffectBase go = Instantiate<GoalEffectBase>(GoalEffect);
-        go.transform.SetParent(go_CoinEffect);
-        go.transform.localPosition = btn_goal.localPosition - new Vector3(0, 70, 0);
-        go.transform.localScale = Vector3.one;
-        go.RewardType = goalitem.RewardType[counter];
-        go.Count = goalitem.Reward[counter];
-        go.Key = "Goal";
+        GoalEffectBase effect = Instantiate<GoalEffectBase>(GoalEffect);
+        effect.transform.SetParent(go_CoinEffect);
+        effect.transform.localPosition = btn_goal.localPosition - new Vector3(0, 70, 0);
+        effect.transform.localScale = Vector3.one;
+        effect.RewardType = goalitem.RewardType[counter];
+        effect.Count = goalitem.Reward[counter];
+        effect.Key = "Goal";
         // Only the last reward re-runs CheckGoal to move on to the next goal. For a third reward
         // (index 2) that happens 2 s + 3 s = 5 s after the coroutine starts.
         if (counter == goalitem.RewardType.Length - 1)
@@ -842,29 +840,29 @@ public abstract class PlayScene : MonoBehaviour
     }
     public void ProductFestivalEffect(Vector3 screenPos)
     {
-        GameObject newgo = Instantiate<GameObject>(FestivalConfigManager.Init.Effect);
-        Image im1 = newgo.transform.Find("shine").GetComponent<Image>();
-        Image im2 = newgo.transform.Find("item").GetComponent<Image>();
-        newgo.transform.SetParent(go_CoinEffect);
-        newgo.transform.position = screenPos;
-        newgo.transform.localScale = Vector3.one;
-        im1.gameObject.SetActive(false);
-        im2.sprite = GameHelper.Init.CreateSprite(FestivalConfigManager.Init.Assets["collect_effect"]);
-        im1.SetNativeSize();
-        im2.SetNativeSize();
+        GameObject effect = Instantiate<GameObject>(FestivalConfigManager.Init.Effect);
+        Image shine = effect.transform.Find("shine").GetComponent<Image>();
+        Image icon = effect.transform.Find("item").GetComponent<Image>();
+        effect.transform.SetParent(go_CoinEffect);
+        effect.transform.position = screenPos;
+        effect.transform.localScale = Vector3.one;
+        shine.gameObject.SetActive(false);
+        icon.sprite = GameHelper.Init.CreateSprite(FestivalConfigManager.Init.Assets["collect_effect"]);
+        shine.SetNativeSize();
+        icon.SetNativeSize();
         // The integer Random.Range excludes its upper bound, so the drop ends at a y from -300 to
         // -151. The whole effect takes 0.5 s to drop, 1 s for three hops and 0.5 s to fly while
         // shrinking to 0.6, then a 0.5 s fade before it is destroyed.
-        newgo.transform.DOLocalMove(new Vector3(newgo.transform.localPosition.x, UnityEngine.Random.Range(-300, -150), 0), 0.5f).OnComplete(() =>
+        effect.transform.DOLocalMove(new Vector3(effect.transform.localPosition.x, UnityEngine.Random.Range(-300, -150), 0), 0.5f).OnComplete(() =>
         {
-            newgo.transform.DOLocalJump(newgo.transform.localPosition, 10, 3, 1).SetEase(Ease.Linear).OnComplete(() =>
+            effect.transform.DOLocalJump(effect.transform.localPosition, 10, 3, 1).SetEase(Ease.Linear).OnComplete(() =>
             {
-                newgo.transform.DOLocalMove(btn_Festival.transform.localPosition, 0.5f);
-                newgo.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.5f).OnComplete(() =>
+                effect.transform.DOLocalMove(btn_Festival.transform.localPosition, 0.5f);
+                effect.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.5f).OnComplete(() =>
                 {
-                    im2.DOFade(0, 0.5f).OnComplete(() =>
+                    icon.DOFade(0, 0.5f).OnComplete(() =>
                     {
-                        Destroy(newgo);
+                        Destroy(effect);
                     });
                 });
             });
