@@ -260,8 +260,8 @@ public class GardenScene : PlayScene
         {
             // Only one quit dialog exists at a time; returning false is the value passed back to
             // BackKeyManager.
-            GameObject newClaimActivePrefab = Instantiate(Quit);
-            newClaimActivePrefab.transform.SetParent(cvs_Main.transform, false);
+            GameObject quitDialog = Instantiate(Quit);
+            quitDialog.transform.SetParent(cvs_Main.transform, false);
         }
         return false;
     }
@@ -401,26 +401,26 @@ public class GardenScene : PlayScene
                 return;
             }
 
-            int TotalCount = 0;
+            int rewardCount = 0;
             for (int j = 0; j < GameDataManager.GameData.GradenEggsReward.Count; j++)
             {
                 if (!string.IsNullOrEmpty(GameDataManager.GameData.GradenEggsReward[j]))
                 {
-                    TotalCount++;
+                    rewardCount++;
                 }
             }
 
             // Positions are indexed by list slot j, not by count, so non-empty rewards are
             // expected at the front of the list. With any other count, EggsPos keeps its previous
             // array.
-            if (TotalCount == 1)
+            if (rewardCount == 1)
             {
                 EggsPos = new Vector3[]
                 {
                     new Vector3(0,0,0)
                 };
             }
-            else if (TotalCount == 2)
+            else if (rewardCount == 2)
             {
                 EggsPos = new Vector3[]
                 {
@@ -428,7 +428,7 @@ public class GardenScene : PlayScene
                     new Vector3(100,0,0)
                 };
             }
-            else if (TotalCount == 3)
+            else if (rewardCount == 3)
             {
                 EggsPos = new Vector3[]
                 {
@@ -443,7 +443,7 @@ public class GardenScene : PlayScene
                 float delay = 0.5f;
                 if (!string.IsNullOrEmpty(GameDataManager.GameData.GradenEggsReward[j]))
                 {
-                    var val = GameDataManager.GameData.GradenEggsReward[j];
+                    var reward = GameDataManager.GameData.GradenEggsReward[j];
                     // The slot is cleared before the effect spawns, so a reward is never handed
                     // out twice; the whole list is dropped after the loop.
                     GameDataManager.GameData.GradenEggsReward[j] = null;
@@ -460,12 +460,12 @@ public class GardenScene : PlayScene
 
                     // A numeric string is a coin amount; anything else is an item name passed to
                     // SpecialManager.
-                    if (val.IsNumeric())
+                    if (reward.IsNumeric())
                     {
                         item.sprite = Resources.Load<Sprite>($"Textures/PlayScene/im_coin");
                         item.SetNativeSize();
-                        count.text = val;
-                        int coincount = int.Parse(val);
+                        count.text = reward;
+                        int coincount = int.Parse(reward);
 
                         // The amount is held as a pending "Egg" asset while it flies, then moved
                         // out of pending and into real coins on arrival.
@@ -481,7 +481,7 @@ public class GardenScene : PlayScene
                     else
                     {
                         count.gameObject.SetActive(false);
-                        ItemProperty prop = SpecialManager.GetInstance().GetItemProperty(val);
+                        ItemProperty prop = SpecialManager.GetInstance().GetItemProperty(reward);
                         InitCoin.Instance.AddFavo(prop, InitCoin.Instance.DefaultPutPos, 0, false, true);
                         Destroy(go);
                     }
@@ -583,16 +583,16 @@ public class GardenScene : PlayScene
             PrimeCoins[j].SetActive(true);
         }
 
-        for (int j = GameDataManager.GameData.CoinInHand; j < 5; j++)
+        for (int j = GameDataManager.GameData.CoinInHand; j < Config.MaxCoinInHand; j++)
         {
             PrimeCoins[j].SetActive(false);
         }
 
         // With fewer than five coins in total, stars show the total instead. For example,
         // CoinInHand 4 with PlayerCoins 2 lights two stars.
-        if (GameDataManager.GameData.PlayerCoins < 5)
+        if (GameDataManager.GameData.PlayerCoins < Config.MaxCoinInHand)
         {
-            for (int j = 0; j < 5; j++)
+            for (int j = 0; j < Config.MaxCoinInHand; j++)
             {
                 if (GameDataManager.GameData.PlayerCoins > j)
                 {
@@ -751,8 +751,8 @@ public class GardenScene : PlayScene
             if (GameDataManager.GameData.WaitPutInFavo.Count > 0)
             {
                 ItemProperty prop = SpecialManager.GetInstance().GetFavoProperty(GameDataManager.GameData.WaitPutInFavo[0]);
-                bool res = InitCoin.Instance.AddFavo(prop, InitCoin.Instance.DefaultPutPos, 0, false, false);
-                if (res)
+                bool added = InitCoin.Instance.AddFavo(prop, InitCoin.Instance.DefaultPutPos, 0, false, false);
+                if (added)
                 {
                     GameDataManager.GameData.WaitPutInFavo.RemoveAt(0);
                 }
@@ -1031,9 +1031,9 @@ public class GardenScene : PlayScene
         if (GameDataManager.GameData.PlayerLevelExp >= VB.Init.NextLevelExp)
         {
             //发特效
-            int flag = (int)VB.Init.NextLevelExp;
+            int levelExp = (int)VB.Init.NextLevelExp;
             GameDataManager.GameData.PlayerLevel += 1;
-            GameDataManager.GameData.PlayerLevelExp -= flag;
+            GameDataManager.GameData.PlayerLevelExp -= levelExp;
 
             //达成功能
             VB.Init.AchieveAddFactor(CommonFactorType.LevelUpLvl, 1);
@@ -1256,10 +1256,10 @@ public class GardenScene : PlayScene
         //解锁新增技能
         for (int i = 0; i < XmlConfigManager.Init._XmlConfig.SkillList.SkillDetails.Count; i++)
         {
-            int num = XmlConfigManager.Init._XmlConfig.SkillList.SkillDetails[i].LevelList[0].LimitLevel;
+            int unlockLevel = XmlConfigManager.Init._XmlConfig.SkillList.SkillDetails[i].LevelList[0].LimitLevel;
             // A skill counts as new when its first level's LimitLevel falls in (previous level,
             // current level]; one match is enough to flag it.
-            if (num > preLevel && num <= currentLevel)
+            if (unlockLevel > preLevel && unlockLevel <= currentLevel)
             {
                 GameDataManager.GameData.NewSkillShow = true;
                 SkillShowNew(true);
@@ -1371,8 +1371,8 @@ public class GardenScene : PlayScene
                 goldEggs.Init();
                 break;
             case "Coin_Spin":
-                GameObject _go = Instantiate(go_spin);
-                _go.transform.SetParent(cvs_Main.transform, false);
+                GameObject spin = Instantiate(go_spin);
+                spin.transform.SetParent(cvs_Main.transform, false);
                 break;
         }
         Destroy(go);
@@ -1690,9 +1690,9 @@ public class GardenScene : PlayScene
                 SkillShowNew(false);
                 break;
             case 5:
-                GameObject newClaimActivePrefab = Instantiate(DailyQuest);
-                newClaimActivePrefab.transform.SetParent(cvs_Main.transform);
-                newClaimActivePrefab.transform.localPosition = Vector3.zero;
+                GameObject dailyQuestPanel = Instantiate(DailyQuest);
+                dailyQuestPanel.transform.SetParent(cvs_Main.transform);
+                dailyQuestPanel.transform.localPosition = Vector3.zero;
                 break;
             case 6:
                 if (GameDataManager.GameData.Festival == null)
