@@ -139,16 +139,16 @@ public class VB
 
 	public bool[] GetLetterEnable()
 	{
-		bool[] array = new bool[13];
+		bool[] enabled = new bool[13];
 		// 13 flags in the order of this string. DOZER's R shares FARM's R slot (index 7), so R has
 		// one flag for both words.
-		string text = "LUCKYFARMDOZE";
-		for (int i = 0; i < array.Length; i++)
+		string letters = "LUCKYFARMDOZE";
+		for (int i = 0; i < enabled.Length; i++)
 		{
-			string key = text[i].ToString();
-			array[i] = (this.LetterData.ContainsKey(key) && this.LetterData[key] > 0);
+			string key = letters[i].ToString();
+			enabled[i] = (this.LetterData.ContainsKey(key) && this.LetterData[key] > 0);
 		}
-		return array;
+		return enabled;
 	}
 
 	public void RestartLetter()
@@ -158,32 +158,32 @@ public class VB
 
 	private int WordQuantity()
 	{
-		string[] array = new string[]
+		string[] words = new string[]
 		{
 			"LUCKY",
 			"FARM",
 			"DOZER"
 		};
-		bool flag = true;
-		int num = 0;
-		for (int i = 0; i < array.Length; i++)
+		bool isComplete = true;
+		int completedWords = 0;
+		for (int i = 0; i < words.Length; i++)
 		{
-			flag = true;
-			for (int j = 0; j < array[i].Length; j++)
+			isComplete = true;
+			for (int j = 0; j < words[i].Length; j++)
 			{
-				string key = array[i][j].ToString();
+				string key = words[i][j].ToString();
 				if (!this.LetterData.ContainsKey(key) || this.LetterData[key] <= 0)
 				{
-					flag = false;
+					isComplete = false;
 					break;
 				}
 			}
-			if (flag)
+			if (isComplete)
 			{
-				num++;
+				completedWords++;
 			}
 		}
-		return num;
+		return completedWords;
 	}
 
 	public bool GainLetter(string name, Action<LetterRewardType> callback)
@@ -191,51 +191,46 @@ public class VB
 		// Completed words are counted before and after adding the letter, to find which words this
 		// letter finished. Letters are never consumed, and a letter counts toward every word that
 		// contains it.
-		int num = this.WordQuantity();
+		int wordsBefore = this.WordQuantity();
 		if (this.LetterData.ContainsKey(name))
 		{
-			Dictionary<string, int> letterData;
-			Dictionary<string, int> dictionary = letterData = this.LetterData;
-			string key;
-			string text = key = name;
-			int num2 = letterData[key];
-			dictionary[text] = num2 + 1;
+			this.LetterData[name]++;
 		}
 		else
 		{
 			this.LetterData.Add(name, 1);
 		}
-		int num3 = this.WordQuantity();
+		int wordsAfter = this.WordQuantity();
         // Only R appears in two words (FARM, DOZER), so only an R can raise the count by 2. The
         // reward is named by the word count afterwards, not by which word finished. For example,
         // with LUCKY done, gaining R that completes FARM and DOZER takes the count from 1 to 3 and
         // gives SecondAndThird. The callback is invoked without a null check whenever the count
         // rises.
-        if (num3 > num)
+        if (wordsAfter > wordsBefore)
         {
-            int sum = num3 - num;
-            if (sum == 1)
+            int newWords = wordsAfter - wordsBefore;
+            if (newWords == 1)
             {
-                if (num3 == 1)
+                if (wordsAfter == 1)
                 {
                     callback(LetterRewardType.First);
                 }
-                else if (num3 == 2)
+                else if (wordsAfter == 2)
                 {
                     callback(LetterRewardType.Second);
                 }
-                else if (num3 == 3)
+                else if (wordsAfter == 3)
                 {
                     callback(LetterRewardType.Third);
                 }
             }
-            else if (sum == 2)
+            else if (newWords == 2)
             {
-                if (num3 == 2)
+                if (wordsAfter == 2)
                 {
                     callback(LetterRewardType.FirstAndSecond);
                 }
-                if (num3 == 3)
+                if (wordsAfter == 3)
                 {
                     callback(LetterRewardType.SecondAndThird);
                 }
@@ -280,12 +275,12 @@ public class VB
 
 	public void GetDailyQuest(bool isCheckNewDay)
 	{
-		bool flag = true;
+		bool isNewDay = true;
         if (isCheckNewDay)
         {
-            flag = this.IsNewDay();
+            isNewDay = this.IsNewDay();
         }
-		if (flag)
+		if (isNewDay)
 		{
             // Below the unlock level, the previous quest, possibly null, is left in place.
             if (GameDataManager.GameData.PlayerLevel < XmlConfigManager.Init._XmlConfig.Common.UnlockDailyQuest)
@@ -293,71 +288,71 @@ public class VB
                 return;
             }
 			// Config must have at least one task unlocked at this level, at least one unlocked
-			// level-2 reward, and one level-1 and one level-3 reward. Otherwise list[0] or the
+			// level-2 reward, and one level-1 and one level-3 reward. Otherwise tasks[0] or the
 			// dereference of a null reward below throws.
-			List<DTItem> list = (from item in XmlConfigManager.Init._XmlConfig.DailyTask.DTItem
+			List<DTItem> tasks = (from item in XmlConfigManager.Init._XmlConfig.DailyTask.DTItem
 			where item.Unlock <= GameDataManager.GameData.PlayerLevel
 			select item).ToList<DTItem>();
-			int num = list.Sum((DTItem item) => item.Prob);
+			int totalProb = tasks.Sum((DTItem item) => item.Prob);
 			// Weighted pick: the roll is in [0, total) and weights are subtracted until the roll
 			// goes negative. For example, Probs 3, 5, 2 with a roll of 4 gives 4-3=1, then 1-5=-4,
 			// so the second item is picked. Items with Prob 0 are never chosen by the loop.
-			int num2 = UnityEngine.Random.Range(0, num);
-			DTItem dtitem = list[0];
-			for (int i = 0; i < list.Count; i++)
+			int roll = UnityEngine.Random.Range(0, totalProb);
+			DTItem task = tasks[0];
+			for (int i = 0; i < tasks.Count; i++)
 			{
-				num2 -= list[i].Prob;
-				if (num2 < 0)
+				roll -= tasks[i].Prob;
+				if (roll < 0)
 				{
-					dtitem = list[i];
+					task = tasks[i];
 					break;
 				}
 			}
-			List<DRItem> list2 = (from item in XmlConfigManager.Init._XmlConfig.DailyReward.DRItem
+			List<DRItem> rewards = (from item in XmlConfigManager.Init._XmlConfig.DailyReward.DRItem
 			where item.Unlock <= GameDataManager.GameData.PlayerLevel && item.Level == 2
 			select item).ToList<DRItem>();
-			num = list2.Sum((DRItem item) => item.Prob);
-			num2 = UnityEngine.Random.Range(0, num);
-			DRItem drItem = list2[0];
-			for (int j = 0; j < list2.Count; j++)
+			totalProb = rewards.Sum((DRItem item) => item.Prob);
+			roll = UnityEngine.Random.Range(0, totalProb);
+			DRItem secondReward = rewards[0];
+			for (int j = 0; j < rewards.Count; j++)
 			{
-				num2 -= list2[j].Prob;
-				if (num2 < 0)
+				roll -= rewards[j].Prob;
+				if (roll < 0)
 				{
-					drItem = list2[j];
+					secondReward = rewards[j];
 					break;
 				}
 			}
-			DRItem drItem2 = (from item in XmlConfigManager.Init._XmlConfig.DailyReward.DRItem
+			DRItem firstReward = (from item in XmlConfigManager.Init._XmlConfig.DailyReward.DRItem
 			where item.Level == 1
 			select item).FirstOrDefault<DRItem>();
-			DRItem drItem3 = (from item in XmlConfigManager.Init._XmlConfig.DailyReward.DRItem
+			DRItem thirdReward = (from item in XmlConfigManager.Init._XmlConfig.DailyReward.DRItem
 			where item.Level == 3
 			select item).FirstOrDefault<DRItem>();
 			// Tiers run fixed level-1 reward, random level-2 reward, fixed level-3 reward, against
 			// Target0, Target1 and Target2. The quest lasts until the next midnight.
 			GameDataManager.GameData.DailyQuestPro = new DailyQuest
 			{
-				TaskType = dtitem.TaskType,
+				TaskType = task.TaskType,
 				DailyReward = new List<DailyQuestReward>
 				{
 					new DailyQuestReward
 					{
-						RewardType = drItem2.RewardType,
-						Reward = drItem2.Reward,
-						Target = dtitem.Target0
+						RewardType = firstReward.RewardType,
+						Reward = firstReward.Reward,
+						Target = task.Target0
 					},
 					new DailyQuestReward
 					{
-						RewardType = drItem.RewardType,
-						Reward = drItem.Reward,
-						Target = dtitem.Target1
+						RewardType = secondReward.RewardType,
+						Reward = secondReward.Reward,
+						Target = task.Target1
 					},
 					new DailyQuestReward
 					{
-						RewardType = drItem3.RewardType,
-						Reward = drItem3.Reward,
-						Target = dtitem.Target2
+						RewardType = thirdReward.RewardType,
+						Reward = thirdReward.Reward,
+						Target = task.Target2
 					}
 				},
 				GivenTime = TimeManager.Init.Now().Date,
@@ -385,10 +380,7 @@ public class VB
         int result = -1;
         if (!dq.IsCompeted)
         {
-            DailyQuest dailyQuest2;
-            DailyQuest dailyQuest = dailyQuest2 = this.dq;
-            int num = dailyQuest2.Current;
-            dailyQuest2.Current = num+ count;
+            this.dq.Current += count;
             // At most one tier is completed per call, even if count passes several targets. For
             // example, with targets 5, 10, 20, Current 4 and count 8, Current becomes 12, tier 0
             // completes and 0 is returned; tier 1 completes on the next matching call. The test
@@ -397,10 +389,7 @@ public class VB
             {
                 if (!this.dq.DailyReward[i].IsCompeted)
                 {
-                    DailyQuestReward dailyQuestReward;
-                    DailyQuestReward dailyQuestReward2 = dailyQuestReward = this.dq.DailyReward[i];
-                    num = dailyQuestReward.Current;
-                    dailyQuestReward2.Current = num + count;
+                    this.dq.DailyReward[i].Current += count;
                     if (this.dq.Current >= this.dq.DailyReward[i].Target)
                     {
                         result = i;
@@ -423,77 +412,62 @@ public class VB
 
     public void GainFavo(MachineType type, string name,Action<bool,int,int> callback)
     {
-        int num = 0;
+        int count = 0;
         switch (type)
         {
             case MachineType.House:
                 if (this.HouseFav.ContainsKey(name))
                 {
-                    Dictionary<string, int> houseFav;
-                    Dictionary<string, int> dictionary = houseFav = this.HouseFav;
-                    string key;
-                    string text = key = name;
-                    int num2 = houseFav[key];
-                    dictionary[text] = num2 + 1;
-                    num = this.HouseFav[name];
+                    this.HouseFav[name]++;
+                    count = this.HouseFav[name];
                 }
                 else
                 {
                     this.HouseFav.Add(name, 1);
-                    num = 1;
+                    count = 1;
                 }
                 break;
             case MachineType.Courtyard:
                 if (this.CourtyardFav.ContainsKey(name))
                 {
-                    Dictionary<string, int> courtyardFav;
-                    Dictionary<string, int> dictionary2 = courtyardFav = this.CourtyardFav;
-                    string key;
-                    string text = key = name;
-                    int num2 = courtyardFav[key];
-                    dictionary2[text] = num2 + 1;
-                    num = this.CourtyardFav[name];
+                    this.CourtyardFav[name]++;
+                    count = this.CourtyardFav[name];
                 }
                 else
                 {
                     this.CourtyardFav.Add(name, 1);
-                    num = 1;
+                    count = 1;
                 }
                 break;
             case MachineType.Garden:
                 if (this.GardenFav.ContainsKey(name))
                 {
-                    Dictionary<string, int> gardenFav;
-                    Dictionary<string, int> dictionary3 = gardenFav = this.GardenFav;
-                    string key;
-                    string text = key = name;
-                    int num2 = gardenFav[key];
-                    dictionary3[text] = num2 + 1;
-                    num = this.GardenFav[name];
+                    this.GardenFav[name]++;
+                    count = this.GardenFav[name];
                 }
                 else
                 {
                     this.GardenFav.Add(name, 1);
-                    num = 1;
+                    count = 1;
                 }
                 break;
         }
         // Names containing "Set0" belong to set 0, all others to set 1.
-        int num3 = (!name.Contains("Set0")) ? 1 : 0;
-        int num4 = 0;
-        int num5 = 0;
-        GetFavoTotal(type, ref num4, ref num5);
+        int setIndex = (!name.Contains("Set0")) ? 1 : 0;
+        int set0Total = 0;
+        int set1Total = 0;
+        GetFavoTotal(type, ref set0Total, ref set1Total);
         bool isBonus = false;
-        switch (num3)
+        switch (setIndex)
         {
             case 0:
-                if (num == num4)
+                if (count == set0Total)
                 {
                     isBonus = true;
                 }
                 break;
             case 1:
-                if (num == num5)
+                if (count == set1Total)
                 {
                     isBonus = true;
                 }
@@ -502,7 +476,7 @@ public class VB
         // Callback receives (true, set index, the item's new count); a null callback is allowed.
         if (isBonus&&callback!=null)
         {
-            callback(true, num3, num);
+            callback(true, setIndex, count);
         }
     }
 
