@@ -77,7 +77,7 @@ public class VB
         if (GameDataManager.GameData != null)
         {
             GameDataManager.GameData.CoinInHand = 0;
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Config.MaxCoinInHand; i++)
             {
                 // Coins in hand are rebuilt from the slots that are full (99).
                 if (GameDataManager.GameData.ReloadCoin[i] == 99f)
@@ -535,12 +535,11 @@ public class VB
         {
             // With no saved data, each machine gets 18 keys (9 groups × 2 sets) at 0. A 0 means
             // known but not yet collected, which is what IsNewFavo tests.
-            int num = 0;
             HouseFav = new Dictionary<string, int>();
             for(int i = 0; i < 9; i++)
             {
-				HouseFav.Add(string.Format("Favo0_Set0_{0}", i), num);
-                HouseFav.Add(string.Format("Favo0_Set1_{0}", i), num);
+				HouseFav.Add(string.Format("Favo0_Set0_{0}", i), 0);
+                HouseFav.Add(string.Format("Favo0_Set1_{0}", i), 0);
             }
         }
         else
@@ -549,12 +548,11 @@ public class VB
         }
         if (string.IsNullOrEmpty(GameDataManager.GameData.CourtyardFav))
         {
-            int num = 0;
 			CourtyardFav = new Dictionary<string, int>();
             for(int i = 0; i < 9; i++)
             {
-				CourtyardFav.Add(string.Format("Favo1_Set0_{0}", i), num);
-				CourtyardFav.Add(string.Format("Favo1_Set1_{0}", i), num);
+				CourtyardFav.Add(string.Format("Favo1_Set0_{0}", i), 0);
+				CourtyardFav.Add(string.Format("Favo1_Set1_{0}", i), 0);
             }
         }
         else
@@ -563,12 +561,11 @@ public class VB
         }
         if (string.IsNullOrEmpty(GameDataManager.GameData.GardenFav))
         {
-            int num = 0;
 			GardenFav = new Dictionary<string, int>();
 			for (int i = 0; i < 9; i++)
             {
-				GardenFav.Add(string.Format("Favo2_Set0_{0}", i), num);
-				GardenFav.Add(string.Format("Favo2_Set1_{0}", i), num);
+				GardenFav.Add(string.Format("Favo2_Set0_{0}", i), 0);
+				GardenFav.Add(string.Format("Favo2_Set1_{0}", i), 0);
             }
         }
         else
@@ -832,12 +829,12 @@ public class VB
         {
             // AddFavos is a comma-separated list of item names; empty entries are skipped, and all
             // are credited to the current machine.
-            var vs = AddFavos.Split(',');
-            for (int i = 0; i < vs.Length; i++)
+            var names = AddFavos.Split(',');
+            for (int i = 0; i < names.Length; i++)
             {
-                if (!string.IsNullOrEmpty(vs[i]))
+                if (!string.IsNullOrEmpty(names[i]))
                 {
-                    GainFavo(CurrentMachine, vs[i],null);
+                    GainFavo(CurrentMachine, names[i],null);
                 }
             }
             AddFavos = null;
@@ -903,7 +900,7 @@ public class VB
 
         // ReloadCoin slots hold 99 when the coin is in hand. A value in (0, 2.5] is a refill
         // countdown. Reaching 0 turns the slot back to 99 and adds one coin in hand, capped at 5.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Config.MaxCoinInHand; i++)
         {
             if (GameDataManager.GameData.ReloadCoin[i] <= 2.5 && GameDataManager.GameData.ReloadCoin[i] > 0)
             {
@@ -913,9 +910,9 @@ public class VB
             {
                 GameDataManager.GameData.ReloadCoin[i] = 99f;
                 GameDataManager.GameData.CoinInHand++;
-                if (GameDataManager.GameData.CoinInHand > 5)
+                if (GameDataManager.GameData.CoinInHand > Config.MaxCoinInHand)
                 {
-                    GameDataManager.GameData.CoinInHand = 5;
+                    GameDataManager.GameData.CoinInHand = Config.MaxCoinInHand;
                 }
             }
         }
@@ -992,7 +989,7 @@ public class VB
 
     public void ResetCoin()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Config.MaxCoinInHand; i++)
         {
             // Starts a refill in the first full slot only, with the countdown shortened by the
             // fill-speed skill.
@@ -1206,25 +1203,25 @@ public class VB
             this.AchieveIndex = index;
             return;
         }
-        bool flag = false;
+        bool isReached = false;
         // Achievements 4 and 5 store seconds but are configured in minutes (× 60) and hours (×
         // 3600). For example, a target of 2 for index 5 needs 7200.
         if (index == 4)
         {
-            flag = (GameDataManager.GameData.PlayerAchieve.AchieveCurrentCount[index] >=
-                    (float)(XmlConfigManager.Init._XmlConfig.AchievementList.AItem[index].TargetCount[levelIndex] * 60));
+            isReached = (GameDataManager.GameData.PlayerAchieve.AchieveCurrentCount[index] >=
+                    XmlConfigManager.Init._XmlConfig.AchievementList.AItem[index].TargetCount[levelIndex] * 60);
         }
         else if (index == 5)
         {
-            flag = (GameDataManager.GameData.PlayerAchieve.AchieveCurrentCount[index] >=
-                    (float)(XmlConfigManager.Init._XmlConfig.AchievementList.AItem[index].TargetCount[levelIndex] * 3600));
+            isReached = (GameDataManager.GameData.PlayerAchieve.AchieveCurrentCount[index] >=
+                    XmlConfigManager.Init._XmlConfig.AchievementList.AItem[index].TargetCount[levelIndex] * 3600);
         }
         else
         {
-            flag = (GameDataManager.GameData.PlayerAchieve.AchieveCurrentCount[index] >=
-                    (float)XmlConfigManager.Init._XmlConfig.AchievementList.AItem[index].TargetCount[levelIndex]);
+            isReached = (GameDataManager.GameData.PlayerAchieve.AchieveCurrentCount[index] >=
+                    XmlConfigManager.Init._XmlConfig.AchievementList.AItem[index].TargetCount[levelIndex]);
         }
-        if (flag)
+        if (isReached)
         {
             GameDataManager.GameData.PlayerAchieve.AchieveLevels[index]++;
             GameDataManager.GameData.PlayerAchieve.IsGetReward[index] = true;
@@ -1302,11 +1299,11 @@ public class VB
     public bool CheckGoal(GoalTargetType type)
     {
         GoalItem goalItem = null;
-        int num = 0;
+        int current = 0;
         bool isFirst = false;
-        int a = -1;
+        int index = -1;
         // Shorthand that adds 1 to the active goal when its type matches.
-        return CheckGoal(ref a, ref num, ref isFirst, ref goalItem, type, 1);
+        return CheckGoal(ref index, ref current, ref isFirst, ref goalItem, type, 1);
     }
 
     /// <summary>
@@ -1375,8 +1372,8 @@ public class VB
             // The number of offline ticks is rounded up. For example, need 25 and count 10 give 3
             // ticks. The interval, in seconds, is truncated to an int.
             var times = need/XmlConfigManager.Init._XmlConfig.Common.OfflineCoinCount;
-            var last = need%XmlConfigManager.Init._XmlConfig.Common.OfflineCoinCount;
-            if (last != 0)
+            var remainder = need%XmlConfigManager.Init._XmlConfig.Common.OfflineCoinCount;
+            if (remainder != 0)
             {
                 times++;
             }
@@ -1443,14 +1440,14 @@ public class VB
         // Text holds one entry per language separated by "||", picked by LanIndex, with the first
         // entry as fallback. For example, "Hi||你好" gives "你好" when LanIndex is 1, and a string
         // without "||" is returned whole. A null msg throws.
-        var vs = msg.Split(new string[] { "||" }, System.StringSplitOptions.None);
-        if (vs.Length > LanIndex)
+        var parts = msg.Split(new string[] { "||" }, System.StringSplitOptions.None);
+        if (parts.Length > LanIndex)
         {
-            return vs[LanIndex];
+            return parts[LanIndex];
         }
-        else if (vs.Length > 0)
+        else if (parts.Length > 0)
         {
-            return vs[0];
+            return parts[0];
         }
         return result;
     }
@@ -1606,7 +1603,7 @@ public class VB
             {
                 return 0;
             }
-            return (float)CollectCoins / (float)PutInCoins;
+            return (float)CollectCoins / PutInCoins;
         }
     }
     #endregion
