@@ -53,10 +53,10 @@ public class OfferScript : MonoBehaviour {
 		OfferConfigManager.Init.IsShowEffect = false;
 	}
 
-	void Paid(bool success,bool bonus){
+	void Paid(bool secc,bool bonus){
 		// Only a successful purchase counts as getting the offer; the bonus flag is passed through
 		// unchanged.
-		if (success) {
+		if (secc) {
 			OfferConfigManager.Init.GotOffer (bonus);
 		}
 	}
